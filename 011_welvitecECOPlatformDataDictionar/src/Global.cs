@@ -1,0 +1,11 @@
+using System;
+
+#region Version Information
+internal class Global
+{
+    public const string Version = "4.8.5.11";
+    public const string Company = "welvitec, Inc.";
+    public const string Copyright = "Copyright © welvitec, Inc. 2012";
+    public const string Trademark = "welvitec, Inc.";
+}
+#endregion
