@@ -98,6 +98,9 @@ namespace welvitec.Upsync
         /// </summary>
         private static void ExecuteJob()
         {
+            // A loop instead of a tail call, so the stack does not grow by one frame per job.
+            while (true)
+            {
             Job job = null;
 
             lock (_locker)
@@ -134,7 +137,7 @@ namespace welvitec.Upsync
             _logger.Debug("queue count:{0}; active count:{1}", _jobQ.Count, _activeList.Count);
 
             // continue on with next job.
-            ExecuteJob();
+            }
         }
 
         /// <summary>

@@ -28,9 +28,9 @@ namespace welvitec.Logging
         /// </summary>
         public enum InfoImportance
         {
-            High = 1,
-            Midium = 2,
-            Low = 3,
+            Error = 1,
+            Medium = 2,
+            Debug = 3,
         };
         /// <summary>
         /// Emum defines LOG level: in some cases only high level exceptions could be LOG. Some times log also only WARNING and more important situations
@@ -90,6 +90,7 @@ namespace welvitec.Logging
             if (String.IsNullOrEmpty(logPath))
 				logPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Welvitec\\CommonLogs\\<DayOfWeek>\\logger.log";
             _logFilePathTemplate = logPath;
+            _LastDayOfWeek = null;
         }
 
         private static void MakeEventLog(String loggingLevelStr)
@@ -182,7 +183,7 @@ namespace welvitec.Logging
         public static String LogFilePath
         {
             get { return _logFilePath; }
-            set { _logFilePathTemplate = value; }
+            set { _logFilePathTemplate = value; _LastDayOfWeek = null; }
         }
 
 
@@ -338,19 +339,19 @@ namespace welvitec.Logging
             String EntryAdditionalInfo = GetEntryGeneralInfo() + ": " + Text;
 
             // Importance and level share numbers, so an entry is written when its importance is no
-            // larger than the level. For example, with HighAndMidium (2), High (1) and Midium (2)
-            // are written and Low (3) is dropped.
+            // larger than the level. For example, with HighAndMidium (2), Error (1) and Medium (2)
+            // are written and Debug (3) is dropped.
             if (_loggingLevel >= (LoggingLevel)importance)
             {
                 switch (importance)
                 {
-                    case InfoImportance.High:
+                    case InfoImportance.Error:
                         evenLogEntryType = EventLogEntryType.Error;
                         break;
-                    case InfoImportance.Midium:
+                    case InfoImportance.Medium:
                         evenLogEntryType = EventLogEntryType.Warning;
                         break;
-                    case InfoImportance.Low:
+                    case InfoImportance.Debug:
                         evenLogEntryType = EventLogEntryType.Information;
                         break;
                     // Unknown importance values are written as information.

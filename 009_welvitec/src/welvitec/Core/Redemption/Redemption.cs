@@ -9,6 +9,7 @@ public enum RDOPropType
     PT_DOUBLE = 5,
     PT_CURRENCY = 6,
     PT_BOOLEAN = 11,
+    PT_I8 = 20,
     PT_STRING8 = 30,
     PT_UNICODE = 31,
     PT_SYSTIME = 64,
