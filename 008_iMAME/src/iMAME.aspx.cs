@@ -387,10 +387,7 @@ namespace iMAME
 			iACW.FileTransfer objIACW = null;
             try
 			{
-				// GetTypeFromProgID returns null for an unregistered ProgID, and CreateInstance
-				// then throws into the catch below.
-				Type objFileTransferType = Type.GetTypeFromProgID("iACW.FileTransfer");
-				objIACW = (iACW.FileTransfer)Activator.CreateInstance(objFileTransferType);
+				objIACW = new iACW.FileTransfer();
 			}
 			catch (System.Exception ex)
 			{
@@ -433,8 +430,7 @@ namespace iMAME
 				iACW.FileTransfer objIACW = null;
 
 				try {
-					Type objFileTransferType = Type.GetTypeFromProgID("iACW.FileTransfer");
-					objIACW = (iACW.FileTransfer)Activator.CreateInstance(objFileTransferType);
+					objIACW = new iACW.FileTransfer();
 				}
 				catch (System.Exception ex) {
 					objSb.Append("&nbsp;&nbsp;&nbsp;&nbsp;<font color='red'>Fatal Error: unable to instantiate FileTransfer object<br>" + HttpUtility.HtmlEncode(ex.Message) + "</font><br>");
@@ -465,7 +461,7 @@ namespace iMAME
 					} else if (strErrorString.Equals("OK")) {
 						objSb.Append("&nbsp;&nbsp;&nbsp;&nbsp;GetIcon succeeded<br>");
 					} else {
-						objSb.Append("&nbsp;&nbsp;&nbsp;&nbsp;<font color='red'>GetPDL failed to return result; verify that welvitecAgent service is running</font><br>");
+						objSb.Append("&nbsp;&nbsp;&nbsp;&nbsp;<font color='red'>GetIcon failed to return result; verify that welvitecAgent service is running</font><br>");
 					}
 
 				} catch (System.Exception ex) {
