@@ -72,7 +72,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
 
             if (unifiedContactManagerServiceXPath == null)
             {
-                throw new ArgumentNullException("unifiedContactManagerService");
+                throw new ArgumentNullException("unifiedContactManagerServiceXPath");
             }
 
             if (mobileDeviceManagerServiceXPath == null)
@@ -405,6 +405,11 @@ namespace welvitec.ConfigurationTool.WinsockConfig
 				_port2.Reset();
 				_port3.Reset();
 				_binPort.Reset();
+
+				if (_node != null)
+				{
+					_node.SetValue(SerializeValue());
+				}
 			}
 
 			#endregion

@@ -161,6 +161,11 @@ namespace welvitec.ConfigurationTool.WinsockConfig
                     {
                         _avaliable = false;
                     }
+                    catch (NotImplementedException)
+                    {
+                        // There is no service manager on Mono, so the service counts as present.
+                        _avaliable = true;
+                    }
                 }
                 return _avaliable.Value;
             }

@@ -106,6 +106,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
                 _dataDictionaryService.Host = value;
                 _salesForceService.Host = value;
                 _portalService.Host = value;
+                _unifiedContactManagerService.Host = value;
                 _mobileDeviceManagerService.Host = value;
                 RaisePropertyChanged("ECOServiceHost");
             }

@@ -33,7 +33,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             {
                 // Without a node, the values are localhost and port 0, and later edits are never
                 // persisted.
-                _uriBuilder = new UriBuilder("localhost:0");
+                _uriBuilder = new UriBuilder("http://localhost:0");
             }
             InitialHost = _uriBuilder.Host;
             InitialPort = _uriBuilder.Port;
