@@ -21,18 +21,11 @@ namespace Enterprise.Tests.ConfigurationTool
         private const string Listener = "/configuration/appSettings/add[@key='HttpListener']/@value";
         private const string DataLayer = "/configuration/appSettings/add[@key='ExchangeDataLayer']/@value";
         private static readonly string Samples = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "samples");
-        private static readonly string RegistryRoot = Path.Combine(Path.GetTempPath(), "cfgtool-registry-" + Guid.NewGuid().ToString("N"));
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "cfgtool-" + Guid.NewGuid().ToString("N"));
         private readonly string _key = "test" + Guid.NewGuid().ToString("N");
         private readonly string _keyPath;
         private readonly NameValueCollection _settings = new NameValueCollection();
-
-        static ConfigurationToolTests()
-        {
-            // Read by Mono on the first registry use of the process.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryRoot);
-        }
 
         public ConfigurationToolTests()
         {
@@ -40,10 +33,13 @@ namespace Enterprise.Tests.ConfigurationTool
             foreach (string file in Directory.GetFiles(Samples, "*.config"))
                 File.Copy(file, Path.Combine(_folder, Path.GetFileName(file)));
 
-            string keyFolder = Path.Combine(RegistryRoot, "LocalMachine", "software", "welvitec", _key);
-            Directory.CreateDirectory(keyFolder);
-            File.Copy(Path.Combine(Samples, "registry", "LocalMachine", "software", "welvitec", "exchangedatalayer", "values.xml"),
-                Path.Combine(keyFolder, "values.xml"));
+            // Seeded through the registry API from the shipped values.xml, so that it does not matter
+            // which registry folder Mono took on the first registry use of the process.
+            XmlDocument seed = new XmlDocument();
+            seed.Load(Path.Combine(Samples, "registry", "LocalMachine", "software", "welvitec", "exchangedatalayer", "values.xml"));
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\welvitec\" + _key))
+                foreach (XmlElement value in seed.SelectNodes("/values/value"))
+                    key.SetValue(value.GetAttribute("name"), value.GetAttribute("type") == "int" ? (object)int.Parse(value.InnerText) : value.InnerText);
             _keyPath = @"HKEY_LOCAL_MACHINE\SOFTWARE\welvitec\" + _key;
 
             XmlDocument appConfig = new XmlDocument();
@@ -58,6 +54,7 @@ namespace Enterprise.Tests.ConfigurationTool
         public void Dispose()
         {
             Directory.Delete(_folder, true);
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\welvitec\" + _key, false);
         }
 
         #region Helpers
