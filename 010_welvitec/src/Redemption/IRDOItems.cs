@@ -9,9 +9,7 @@ namespace Redemption
     /// Embedded COM interop type; the Guid must match the library's interface or the cast from the
     /// COM object fails at runtime.
     /// </summary>
-    [ComImport]
     [Guid("F8408EB8-6B65-4704-810C-29795E67C0DD")]
-    [TypeIdentifier]
     public interface IRDOItems : IEnumerable
     {
         [DispId(1)]
@@ -23,7 +21,6 @@ namespace Redemption
         [DispId(4)]
         [return: MarshalAs(UnmanagedType.Interface)]
         RDOMail Add([In, MarshalAs(UnmanagedType.Struct), Optional] object Type);
-        [IndexerName("_Item")]
         [DispId(0)]
         RDOMail this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [return: MarshalAs(UnmanagedType.Interface)] get; }
         [DispId(13)]
@@ -35,5 +32,9 @@ namespace Redemption
         [return: MarshalAs(UnmanagedType.Interface)]
         [DispId(0x6002000e)]
         RDOMail Find([In, MarshalAs(UnmanagedType.BStr)] string Filter);
+        /// <summary>
+        /// The indexer's accessor, as callers of an imported type library name it.
+        /// </summary>
+        RDOMail get__Item(object Index);
     }
 }

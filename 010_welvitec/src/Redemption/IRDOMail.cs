@@ -9,10 +9,8 @@ namespace Redemption
     /// DefaultMember Subject means late-bound default access on a mail object reads or writes its
     /// Subject.
     /// </summary>
-    [ComImport]
     [Guid("D85047E0-7767-4D48-86B6-28BDB5728ABB")]
     [DefaultMember("Subject")]
-    [TypeIdentifier]
     public interface IRDOMail : _MAPIProp
     {
         [DispId(0)]
@@ -47,5 +45,16 @@ namespace Redemption
         void Delete([In, Optional, MarshalAs(UnmanagedType.Struct)] object DeleteFlags);
         [DispId(0x4d)]
         RDORecipients Recipients { [return: MarshalAs(UnmanagedType.Interface)] get; [param: MarshalAs(UnmanagedType.Interface), In] set; }
+        /// <summary>
+        /// Hex string of PR_ENTRYID.
+        /// </summary>
+        string EntryID { get; }
+        RDOStore Store { get; }
+        string MessageClass { get; set; }
+        DateTime CreationTime { get; }
+        DateTime LastModificationTime { get; }
+        int Importance { get; set; }
+        int Sensitivity { get; set; }
+        int Size { get; }
     }
 }

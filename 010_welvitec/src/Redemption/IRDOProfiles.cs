@@ -9,10 +9,8 @@ namespace Redemption
     /// <summary>
     /// The profile list is read by index and returns only names as strings, not profile objects.
     /// </summary>
-    [ComImport]
     [Guid("C561C41C-31CE-43CD-9115-6BDFD8FB5849")]
     [DefaultMember("_Item")]
-    [TypeIdentifier]
     public interface IRDOProfiles : IEnumerable
     {
         [DispId(0x60020000)]

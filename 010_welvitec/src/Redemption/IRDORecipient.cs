@@ -8,9 +8,7 @@ namespace Redemption
     /// Only EntryID and Address are declared; other recipient members of the COM object are
     /// unreachable through this type.
     /// </summary>
-    [ComImport]
     [Guid("6E4D07F9-3E3F-4469-9181-6E09593A03D2")]
-    [TypeIdentifier]
     public interface IRDORecipient
     {
         /// <summary>

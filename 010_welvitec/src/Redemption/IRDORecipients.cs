@@ -9,8 +9,6 @@ namespace Redemption
     /// Count uses DispId 80, not 1 as in IRDOItems; each DispId must match this interface's own
     /// dispatch table.
     /// </summary>
-    [ComImport]
-    [TypeIdentifier]
     [Guid("F17B2E04-2E64-4A50-86A3-BEC908D58097")]
     public interface IRDORecipients : IEnumerable
     {

@@ -7,9 +7,7 @@ namespace Redemption
     /// <summary>
     /// Root of the object model; stores, folders and messages are all reached through a session.
     /// </summary>
-    [ComImport]
     [Guid("E54C5168-AA8C-405F-9C14-A4037302BD9D")]
-    [TypeIdentifier]
     public interface IRDOSession
     {
         [DispId(2)]
@@ -57,5 +55,14 @@ namespace Redemption
         /// </summary>
         [DispId(0x60020018)]
         RDOProfiles Profiles { [return: MarshalAs(UnmanagedType.Interface)] get; }
+        void Logoff();
+        /// <summary>
+        /// Key of the library's licence registration; the replacement records it only.
+        /// </summary>
+        string AuthKey { get; set; }
+        /// <summary>
+        /// A default folder of another mailbox, named by alias, SMTP address or display name.
+        /// </summary>
+        RDOFolder GetSharedDefaultFolder(object NameOrAddress, rdoDefaultFolders FolderType);
     }
 }

@@ -7,8 +7,6 @@ namespace Redemption
     /// <summary>
     /// Inherits Fields and Save from _MAPIProp, so store properties can be read by property tag.
     /// </summary>
-    [ComImport]
-    [TypeIdentifier]
     [Guid("1EDC0526-2A75-4DBC-B532-B3402B699B1B")]
     public interface IRDOStore : _MAPIProp
     {
@@ -32,5 +30,10 @@ namespace Redemption
         RDOFolder GetFolderFromID([In, MarshalAs(UnmanagedType.BStr)] string EntryID, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Flags);
         [DispId(10)]
         string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+        /// <summary>
+        /// Hex string of PR_ENTRYID.
+        /// </summary>
+        string EntryID { get; }
+        bool CompareEntryIDs(string EntryID1, string EntryID2);
     }
 }

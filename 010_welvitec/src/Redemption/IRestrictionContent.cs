@@ -8,9 +8,7 @@ namespace Redemption
     /// Used after ITableFilter.SetKind(RES_CONTENT) returns a restriction that can be cast to this
     /// type.
     /// </summary>
-    [ComImport]
     [Guid("AA6CCB5D-0F97-4A37-A077-8B49FB5BC60D")]
-    [TypeIdentifier]
     public interface IRestrictionContent : _IRestriction
     {
         [DispId(10)]

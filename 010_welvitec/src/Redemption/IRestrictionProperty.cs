@@ -8,9 +8,7 @@ namespace Redemption
     /// Obtained from SetKind or Add with RES_PROPERTY; relop compares the property at ulPropTag
     /// with lpProp.
     /// </summary>
-    [ComImport]
     [Guid("3D177BA8-BF8C-45E2-8CA2-20ACA6269A68")]
-    [TypeIdentifier]
     public interface IRestrictionProperty : _IRestriction
     {
         [DispId(10)]

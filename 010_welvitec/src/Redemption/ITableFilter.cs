@@ -4,9 +4,7 @@ namespace Redemption
     using System.Runtime.InteropServices;
     using System.Runtime.CompilerServices;
 
-    [ComImport]
     [Guid("0B8EDB8D-4575-4942-9C34-55591E415909")]
-    [TypeIdentifier]
     public interface ITableFilter
     {
         /// <summary>

@@ -8,7 +8,6 @@ namespace Redemption
     /// it.
     /// </summary>
     [Guid("A6474D44-B18C-4A43-9A40-81C9BE0EB8C6")]
-    [TypeIdentifier("2d5e2d34-bed5-4b9f-9793-a31e26e6806e", "Redemption.PropsRelop")]
     public enum PropsRelop
     {
         RELOP_EQ = 4,

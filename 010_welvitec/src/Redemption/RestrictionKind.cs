@@ -7,7 +7,6 @@ namespace Redemption
     /// Numeric values must match the library; they are not in declaration order, for example
     /// RES_AND is 0 and RES_OR is 1.
     /// </summary>
-    [TypeIdentifier("2d5e2d34-bed5-4b9f-9793-a31e26e6806e", "Redemption.RestrictionKind")]
     [Guid("D73D6E97-1BA2-41A7-9476-879F7DB808C0")]
     public enum RestrictionKind
     {

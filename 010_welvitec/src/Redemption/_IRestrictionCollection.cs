@@ -9,10 +9,8 @@ namespace Redemption
     /// Composite restriction; each Add call appends a child of the given kind and returns it to be
     /// filled in.
     /// </summary>
-    [ComImport]
     [Guid("919DF860-D321-4D02-AC3D-1C25EFAE551A")]
     [DefaultMember("_Item")]
-    [TypeIdentifier]
     public interface _IRestrictionCollection : _IRestriction
     {
         [DispId(2)]

@@ -8,9 +8,7 @@ namespace Redemption
     /// <summary>
     /// Lower-case name kept as declared; the Guid, not the name, binds the interface.
     /// </summary>
-    [ComImport]
     [Guid("8AE3D19C-C58A-4AF0-94D3-9255F3417E33")]
-    [TypeIdentifier]
     public interface iRDOStores : IEnumerable
     {
         [IndexerName("_Item")]
@@ -23,5 +21,6 @@ namespace Redemption
         RDOStore DefaultStore { [return: MarshalAs(UnmanagedType.Interface)] get; [param: In, MarshalAs(UnmanagedType.Interface)] set; }
         [DispId(2)]
         int Count { get; }
+        RDOStore FindExchangePublicFoldersStore();
     }
 }

@@ -7,7 +7,6 @@ namespace Redemption
     /// Numbers are mixed decimal and hex, for example 0x10 is 16 for Drafts and 20 for Sync Issues.
     /// </summary>
     [Guid("0710311C-A3F3-4CF1-9407-87439D38C544")]
-    [TypeIdentifier("2d5e2d34-bed5-4b9f-9793-a31e26e6806e", "Redemption.rdoDefaultFolders")]
     public enum rdoDefaultFolders
     {
         olFolderCalendar = 9,

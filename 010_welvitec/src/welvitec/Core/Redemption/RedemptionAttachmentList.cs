@@ -233,14 +233,16 @@ namespace welvitec.Core.Redemption
         }
 
         /// <summary>
-        /// Same zero-based to one-based shift as the indexer. The cache by index is not updated, so
-        /// entries after a removal can point at other attachments.
+        /// Same zero-based to one-based shift as the indexer. Both caches are emptied, because the
+        /// positions after a removal point at other attachments.
         /// </summary>
         public void Remove(int index)
         {
             try
             {
                 _rdoObject.Remove(index + 1);
+                _attachmentsByIndex.Clear();
+                _attachmentsByName.Clear();
             }
             catch (System.Threading.ThreadAbortException)
             {

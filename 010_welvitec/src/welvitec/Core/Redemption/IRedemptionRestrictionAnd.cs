@@ -1,0 +1,8 @@
+using Redemption;
+
+namespace welvitec.Core.Redemption
+{
+    public interface IRedemptionRestrictionAnd : IRedemptionRestrictionCollection<IRestrictionAnd>
+    {
+    }
+}
