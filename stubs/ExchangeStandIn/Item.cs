@@ -94,9 +94,19 @@ namespace ExchangeStandIn
             return item;
         }
 
-        /// <summary>Writes the item; sets the modified time, and the creation time on the first Save.</summary>
+        /// <summary>
+        /// Writes the item; sets the modified time, and the creation time on the first Save. A contact
+        /// without a display name gets "FirstName LastName", and its subject is the display name.
+        /// </summary>
         public void Save()
         {
+            if ((MessageClass ?? "").StartsWith("IPM.Contact", StringComparison.OrdinalIgnoreCase))
+            {
+                string fullName = this.GetProperty(PR_DISPLAY_NAME) as string;
+                if (string.IsNullOrEmpty(fullName))
+                    this.SetProperty(PR_DISPLAY_NAME, fullName = ((this.GetProperty(0x3A06001F) as string) + " " + (this.GetProperty(0x3A11001F) as string)).Trim());
+                this.SetProperty(0x0037001F, fullName);
+            }
             Modified = DateTime.UtcNow;
             if (Created == null)
                 Created = Modified;
