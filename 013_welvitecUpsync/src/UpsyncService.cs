@@ -8,10 +8,7 @@ using System.Threading;
 using System.Diagnostics;
 
 using NLog;
-using JobQueue;
-using DataHandler;
 using Redemption;
-using SfdcConnector;
 using MbxMonitor;
 
 namespace welvitec.Upsync
@@ -27,7 +24,7 @@ namespace welvitec.Upsync
         private Logger _logger = LogManager.GetLogger( "UpsyncService" );
         private System.Timers.Timer _timer;
         private QueueManager _manager;
-        private DataHandler.DataHandler _dataHandler;
+        private DataHandler _dataHandler;
         private RDOSession _rdoSession;
         /// <summary>
         /// Stays false while the DbConnection setting still contains the %ServerName% token;
@@ -130,7 +127,7 @@ namespace welvitec.Upsync
         {
             #region create dataHandler, sfconnector instances
 
-            _dataHandler = new DataHandler.DataHandler( Properties.Settings.Default.DbConnection );
+            _dataHandler = new DataHandler( Properties.Settings.Default.DbConnection );
             _sfConnector = new SfConnector( Properties.Settings.Default.DbConnection );
 
             #endregion
@@ -480,7 +477,7 @@ namespace welvitec.Upsync
                 }
 
                 // Replaces the handler built in InitSync each time a new logon is needed.
-                _dataHandler = new DataHandler.DataHandler( Properties.Settings.Default.DbConnection );
+                _dataHandler = new DataHandler( Properties.Settings.Default.DbConnection );
 
                 // use soft logons to avoid stoqing up a queue
                 Configuration config = _dataHandler.GetConfiguration();

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml;
 using welvitec.Upsync.SfdcService;
 using welvitec.ECOPlatform.Service.DataStorage.Upsync;
-using welvitec.ECOPlatform.Service.DataStorage.Common;
 using System.Reflection;
 
 namespace welvitec.Upsync
@@ -170,9 +169,9 @@ namespace welvitec.Upsync
 
                                 // mark contact as target failure, create an alert for user
                                 var errorText = String.Format("Upsert failed for ChangeId {0} with errors: {1}", chgIdArray[i], sb.ToString());
-                                // Failed contacts are marked TargetFailure and no write-back is
+                                // Failed contacts are marked UpsertFailure and no write-back is
                                 // made for their ChangeId from this branch.
-                                _dataHandler.SetContactStatus(chgIdArray[i], ExchangeContactStatus.TargetFailure);
+                                _dataHandler.SetContactStatus(chgIdArray[i], ExchangeContactStatus.UpsertFailure);
                                 _logger.Warn(errorText);
                                 _dataHandler.CreateAlert(Alert_Source, "Upsert Failure", "", errorText);
                             }
@@ -371,7 +370,7 @@ namespace welvitec.Upsync
                     {
                         _logger.Info("Skipping ChangeId {0} ({3}): target LastModified {1} > Ex value {2}",
                             exContact.ChangeId, sfLastModifiedDate, exContact.LastModificationTime, exContact.FullName);
-                        _dataHandler.SetContactStatus(exContact.ChangeId, ExchangeContactStatus.TargetChanged);
+                        _dataHandler.SetContactStatus(exContact.ChangeId, ExchangeContactStatus.TargetNewer);
                         return false;
                     }
                 }

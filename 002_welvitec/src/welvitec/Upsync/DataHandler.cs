@@ -225,9 +225,9 @@ namespace welvitec.Upsync
 
                 //  see if this record is destined for upsync
                 if (user.SyncToTarget)
-                    record.Status = (int)ExchangeContactStatus.EXPENDING;
+                    record.Status = (int)ExchangeContactStatus.Pending;
                 else
-                    record.Status = (int)ExchangeContactStatus.EXNEW;
+                    record.Status = (int)ExchangeContactStatus.OnHold;
 
                 // Runs after Status is set. The reflection copy only sets entity properties whose
                 // names match contact properties, so Status, ChangeId and the keys above keep
@@ -258,7 +258,7 @@ namespace welvitec.Upsync
             try
             {
                 var db = new SqlDataContext(_cxnString);
-                // Only an open record in EXPENDING or EXNEW state is deleted; once committed, a
+                // Only an open record in Pending or OnHold state is deleted; once committed, a
                 // deletion on the mail server leaves the stored record untouched.
                 var record = FindUpdateableRecord(itemSourceKey, folderSourceKey, userId, db);
                 if (record != null)
@@ -334,7 +334,7 @@ namespace welvitec.Upsync
             // Lazy query: the pending set is read when enumerated, so records changed in between
             // are seen as they are at that time.
             return from c in db.ExchangeContacts
-                   where c.Status == (int)ExchangeContactStatus.EXPENDING
+                   where c.Status == (int)ExchangeContactStatus.Pending
                    select c;
         }
 
@@ -352,9 +352,9 @@ namespace welvitec.Upsync
         public IEnumerable<ExchangeContact> GetUserCommitList(int userId)
         {
             var db = new SqlDataContext(_cxnString);
-            // Lazy query of the records left in EXCOMMITTED state by SaveCommittedChanges with
+            // Lazy query of the records left in Committed state by SaveCommittedChanges with
             // posted set to false.
-            var work = from c in db.ExchangeContacts where c.UserId == userId && c.Status == (int)ExchangeContactStatus.EXCOMMITTED select c;
+            var work = from c in db.ExchangeContacts where c.UserId == userId && c.Status == (int)ExchangeContactStatus.Committed select c;
             return work;
         }
 
@@ -380,9 +380,9 @@ namespace welvitec.Upsync
         {
             try
             {
-                // posted chooses the end state: true marks the record EXPROCESSED, false marks it
-                // EXCOMMITTED, which is the state GetUserCommitList reads back.
-                ExchangeContactStatus newStatus = posted ? ExchangeContactStatus.EXPROCESSED : ExchangeContactStatus.EXCOMMITTED;
+                // posted chooses the end state: true marks the record Posted, false marks it
+                // Committed, which is the state GetUserCommitList reads back.
+                ExchangeContactStatus newStatus = posted ? ExchangeContactStatus.Posted : ExchangeContactStatus.Committed;
 
                 var db = new SqlDataContext(_cxnString);
                 var record = db.ExchangeContacts.SingleOrDefault(c => c.ChangeId == changeId);
@@ -644,10 +644,10 @@ namespace welvitec.Upsync
         {
             if (db == null)
                 db = new SqlDataContext(_cxnString);
-            // Matches only records still in EXPENDING or EXNEW state; SingleOrDefault throws if
+            // Matches only records still in Pending or OnHold state; SingleOrDefault throws if
             // more than one matches for the same user and item.
             return db.ExchangeContacts.SingleOrDefault(c => c.UserId == userId
-                && (c.ItemId == itemId && (c.Status == (int)ExchangeContactStatus.EXPENDING || c.Status == (int)ExchangeContactStatus.EXNEW)));
+                && (c.ItemId == itemId && (c.Status == (int)ExchangeContactStatus.Pending || c.Status == (int)ExchangeContactStatus.OnHold)));
         }
 
         private void CopyContactToRecord(ref ExchangeContact entity, RDOContactItem contact)
@@ -839,12 +839,12 @@ namespace welvitec.Upsync
 
         private ExchangeContact FindUpdateableRecord(string itemSourceKey, string folderSourceKey, int userId, SqlDataContext db)
         {
-            // Only records still in EXPENDING or EXNEW state match, so a contact already committed
+            // Only records still in Pending or OnHold state match, so a contact already committed
             // or processed is never overwritten or deleted here; a later change to it gets a fresh
             // record instead. SingleOrDefault throws if two open records share the same item,
             // folder and user, so callers depend on at most one open record per item.
             var updateRecord = db.ExchangeContacts.SingleOrDefault(
-                r => (r.Status == (int)ExchangeContactStatus.EXPENDING || r.Status == (int)ExchangeContactStatus.EXNEW) && r.ItemId == itemSourceKey &&
+                r => (r.Status == (int)ExchangeContactStatus.Pending || r.Status == (int)ExchangeContactStatus.OnHold) && r.ItemId == itemSourceKey &&
                 r.FolderId == folderSourceKey && r.UserId == userId);
             return updateRecord;
         }
@@ -854,7 +854,7 @@ namespace welvitec.Upsync
             try
             {
                 // Any failure reading the named property is swallowed and treated as no id.
-                var id = contact.Fields["http://schemas.microsoft.com/mapi/string/{00020329-0000-0000-C000-000000000046}/welvitecUniqueID"];
+                var id = contact["http://schemas.microsoft.com/mapi/string/{00020329-0000-0000-C000-000000000046}/welvitecUniqueID"];
                 if (id != null)
                     return Convert.ToString(id);
             }

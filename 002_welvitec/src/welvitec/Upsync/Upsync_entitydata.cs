@@ -12,7 +12,6 @@ namespace welvitec.Upsync
 	using System.Diagnostics.CodeAnalysis;
 	using System.Data.SqlClient;
 	using System.Xml.Schema;
-	using welvitec.Common;
 	using System.Runtime.Serialization;
 	using System.ServiceModel;
 
