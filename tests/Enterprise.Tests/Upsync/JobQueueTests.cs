@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using welvitec.Upsync;
 using Xunit;
@@ -60,6 +62,39 @@ namespace Enterprise.Tests.Upsync
             Assert.Equal(300, jobs[0].Error.Length);
             Assert.StartsWith("catastrophic failure", jobs[0].Error);
             Assert.Null(jobs[1].Error);
+        }
+
+        [Fact]
+        public void U9_JobsRunInQueueOrderOnBackgroundWorkersAndAQueuedJobIsQueuedOnce()
+        {
+            List<string> ran = new List<string>();
+            List<Thread> threads = new List<Thread>();
+            using (ManualResetEventSlim release = new ManualResetEventSlim())
+            using (CountdownEvent done = new CountdownEvent(5))
+            {
+                EventHandler<QueueJobEventArgs> started = (s, e) => { lock (ran) { ran.Add(e.Job.Name); threads.Add(Thread.CurrentThread); } };
+                EventHandler<QueueJobEventArgs> ended = (s, e) => { Queue().RemoveActive(e.Job); done.Signal(); };
+                CountingJob blocking = new CountingJob { Name = "first" };
+                blocking.OnStarted += (s, e) => release.Wait(TimeSpan.FromSeconds(30));
+                CountingJob[] jobs = { blocking, new CountingJob { Name = "a" }, new CountingJob { Name = "b" }, new CountingJob { Name = "c" } };
+                foreach (CountingJob job in jobs)
+                {
+                    job.OnStarted += started;
+                    job.OnCompleted += ended;
+                }
+                foreach (CountingJob job in jobs)
+                    Queue().QueueItem(job);
+                Queue().QueueItem(jobs[2]);
+                release.Set();
+                Assert.False(done.Wait(TimeSpan.FromSeconds(3)), "a job queued twice ran twice");
+
+                // off the active list, the same job can run again
+                Queue().QueueItem(jobs[2]);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+            }
+            Assert.Equal(new[] { "first", "a", "b", "c", "b" }, ran);
+            Assert.All(threads, t => Assert.True(t.IsBackground));
+            Assert.True(threads.Distinct().Count() <= Queue().MaxThreads);
         }
 
         [Fact]
