@@ -199,18 +199,18 @@ namespace welvitec.ECOPlatform.ExchangeProvider
         {
             switch (propType)
             {
-                case RDOPropType.dbPropTypeNumber:
+                case RDOPropType.PT_LONG:
                     return string.IsNullOrEmpty(propValue) ? (int?)null : Convert.ToInt32(propValue);
-                case RDOPropType.dbPropTypeLong:
+                case RDOPropType.PT_I8:
                     return string.IsNullOrEmpty(propValue) ? (long?)null : Convert.ToInt64(propValue);
-                case RDOPropType.dbPropTypeBoolean:
+                case RDOPropType.PT_BOOLEAN:
                     return string.IsNullOrEmpty(propValue) ? (bool?)null : Convert.ToBoolean(propValue);
-                case RDOPropType.dbPropTypeDate:
+                case RDOPropType.PT_SYSTIME:
                     return string.IsNullOrEmpty(propValue) ? (DateTime?)null : Convert.ToDateTime(propValue);
-                case RDOPropType.dbPropTypeStrings:
+                case RDOPropType.PT_MV_UNICODE:
                     return string.IsNullOrEmpty(propValue) ? (string[])null : propValue.Split(new string[]{Environment.NewLine},StringSplitOptions.None);
                 default:
-                    if (propType != RDOPropType.dbPropTypeString)
+                    if (propType != RDOPropType.PT_STRING8)
                     {
                         Tracer.TraceMessage("[" + propValue + "] property of [" + propType.ToString() + "] Exchange type will be converted as [String]", EntryType.Warning);
                     }
@@ -232,11 +232,11 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             {
                 if (String.IsNullOrEmpty(value)) return defaultValue;
                 // The value is never empty here, so the cast unboxes a non-null result.
-                if (type == typeof(bool)) return (T)NormalizePropertyValue(value, RDOPropType.dbPropTypeBoolean);
-                if (type == typeof(int)) return (T)NormalizePropertyValue(value,RDOPropType.dbPropTypeNumber);
-                if (type == typeof(long)) return (T)NormalizePropertyValue(value, RDOPropType.dbPropTypeLong);
-                if (type == typeof(DateTime)) return (T)NormalizePropertyValue(value, RDOPropType.dbPropTypeDate);
-                if (type == typeof(string[])) return (T)NormalizePropertyValue(value, RDOPropType.dbPropTypeStrings);
+                if (type == typeof(bool)) return (T)NormalizePropertyValue(value, RDOPropType.PT_BOOLEAN);
+                if (type == typeof(int)) return (T)NormalizePropertyValue(value,RDOPropType.PT_LONG);
+                if (type == typeof(long)) return (T)NormalizePropertyValue(value, RDOPropType.PT_I8);
+                if (type == typeof(DateTime)) return (T)NormalizePropertyValue(value, RDOPropType.PT_SYSTIME);
+                if (type == typeof(string[])) return (T)NormalizePropertyValue(value, RDOPropType.PT_MV_UNICODE);
 
                 throw new TypeAccessException("[" + type.FullName + "] is unhandled type");
             }

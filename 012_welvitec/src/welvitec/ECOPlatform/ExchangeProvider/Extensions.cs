@@ -101,7 +101,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                     return new string[] {"FENRELIA_MAILBOX_STORE_ENTRYID"};
                 case ExchangeStoreType.PublicStore:
                     return new string[] {"FENRELIA_PF_STORE_ENTRYID"};
-                case ExchangeStoreType.Default:
+                case ExchangeStoreType.Auto:
                     return new string[] { "FENRELIA_MAILBOX_STORE_ENTRYID", "FENRELIA_PF_STORE_ENTRYID" };
                 default:
                     throw new ArgumentException("[" + storeType.ToString() + "] is unknown Exchange Storage Type", "StoreType");
@@ -160,7 +160,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                 case ExchangeStoreType.MailboxStore:
                 case ExchangeStoreType.PublicStore:
                     return new ExchangeStoreType[] {storeType};
-                case ExchangeStoreType.Default:
+                case ExchangeStoreType.Auto:
                     return new ExchangeStoreType[] { ExchangeStoreType.MailboxStore, ExchangeStoreType.PublicStore };
                 default:
                     throw new ArgumentException("[" + storeType.ToString() + "] is unknown Exchange Storage Type", "StoreType");
@@ -192,11 +192,11 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             MapiPropertyType mapiPropType = MapiPropertyType.Null;
             switch (rdoType)
             {
-                case RDOPropType.PT_SHORT:
-                    mapiPropType = MapiPropertyType.Integer;
+                case RDOPropType.PT_I2:
+                    mapiPropType = MapiPropertyType.Short;
                     break;
                 case RDOPropType.PT_LONG:
-                    mapiPropType = MapiPropertyType.Long;
+                    mapiPropType = MapiPropertyType.Integer;
                     break;
                 case RDOPropType.PT_FLOAT:
                     mapiPropType = MapiPropertyType.Float;
@@ -271,13 +271,13 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             switch (type)
             {
                 case EventType.Created:
-                    return Core.ContactSourceNotifications.ContactActionType.Added;
+                    return Core.ContactSourceNotifications.ContactActionType.Add;
                 case EventType.Modified:
-                    return Core.ContactSourceNotifications.ContactActionType.Updated;
+                    return Core.ContactSourceNotifications.ContactActionType.Update;
                 case EventType.Deleted:
-                    return Core.ContactSourceNotifications.ContactActionType.Deleted;
+                    return Core.ContactSourceNotifications.ContactActionType.Delete;
                 default:
-                    throw new ArgumentException("{0} is unknown EventType", type.ToString());
+                    throw new ArgumentException(String.Format("{0} is unknown EventType", type));
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
-using welvitec.ECOPlatform.Core.Logging;
 using welvitec.ECOPlatform.ExchangeProvider.Content;
 using Redemption;
 using System.Drawing;

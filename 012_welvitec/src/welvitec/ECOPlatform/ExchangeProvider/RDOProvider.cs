@@ -169,7 +169,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             var entryID = String.Empty;
             switch (StoreType)
             {
-                case ExchangeStoreType.DefStore:
+                case ExchangeStoreType.MailboxStore:
                     entryID = GetFolderEntryID(_redemptionSession.StoreList.DefStore.RootFolder, folderPath, createIfAbsent, folderPathClasses, beforeCreate, afterCreate);
                     break;
 
@@ -314,7 +314,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             {
                 switch (StoreType)
                 {
-                    case ExchangeStoreType.DefStore:
+                    case ExchangeStoreType.MailboxStore:
                         redemptionFolderList = _redemptionSession.StoreList.DefStore.RootFolder.FolderList;
                         curFolder = @"root folder of default Exchange store";
                         break;
@@ -503,7 +503,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                                 // and never returned, so the result keeps the caller's column set.
                                 if (colIDI != longTermEntryIDIndex)
                                 {
-                                    curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], curValue));
+                                    curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], (String)curValue));
                                 }
                             }
                         }
@@ -571,7 +571,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                         return itemTagRef.GetValueOrDefault() == 0x66700102 && itemTagRef != null;
                     });
 
-                    var uniqueID = uniqueIDFieldValue != null ? uniqueIDFieldValue.Value : String.Empty;
+                    var uniqueID = uniqueIDFieldValue != null ? uniqueIDFieldValue.Value : curFolderEntryId;
 
                     if (String.IsNullOrEmpty(uniqueID))
                     {
@@ -786,7 +786,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             {
                 // Every recipient is added with address type SMTP; the dictionary value is the
                 // address and the key is the display name.
-                curMail.RecipientList.AddEx(item.Value, item.Key, "SMTP");
+                curMail.RecipientList.AddEx(item.Key, item.Value, "SMTP");
             }
 
             Tracer.TraceMessage(@"Recipients were added");
@@ -811,7 +811,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             // written separately.
             curMail.AutoSaveProperties = false;
             curMail.Subject = message.Subject;
-            curMail.BodyFormat = message.BodyFormat;
+            curMail.BodyFormat = (OlBodyFormat)message.BodyFormat;
             switch (message.BodyFormat)
             {
                 case ExchangeMessageBodyFormat.HTML:
@@ -1055,7 +1055,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                 throw new ArgumentOutOfRangeException(@"AttachmentIndex", attachmentIndex, @"Out of range");
             }
 
-            Byte[] retValue = curMessage.AttachmentList[attachmentIndex].AsArray;
+            Byte[] retValue = curMessage.AttachmentList[attachmentIndex].AsArray as Byte[];
             if (retValue == null)
             {
                 Tracer.TraceMessage(@"Item with [" + itemEntryID + @"] Entry ID not contains #" + attachmentIndex + @" attachment");
@@ -1091,7 +1091,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             List<ExchangeFieldValue> retValue = new List<ExchangeFieldValue>();
             foreach (var item in properties)
             {
-                retValue.Add(new ExchangeFieldValue(item, curMessage.AttachmentList[attachmentIndex].Property[item.ToProperty()].Value));
+                retValue.Add(new ExchangeFieldValue(item, Convert.ToString(curMessage.AttachmentList[attachmentIndex].Property[item.ToProperty()].Value)));
             }
 
             Tracer.TraceMessage(retValue.Count + " field(s) of #" + attachmentIndex + " attachment of Exchange item with [" + itemEntryID + @"] Entry ID was retrieved successfully");
@@ -1244,6 +1244,92 @@ namespace welvitec.ECOPlatform.ExchangeProvider
         }
 
         /// <summary>
+        /// Creates the Redemption Session once: by alias and server, by profile, not logged on,
+        /// over the global RDO Session, or by the settings' profile or alias, the first that applies.
+        /// </summary>
+        private void InitRedemptionSession()
+        {
+            lock (_lockRedemption)
+            {
+                if (_redemptionSession != null)
+                {
+                    return;
+                }
+
+                if (!String.IsNullOrEmpty(UserName) && !String.IsNullOrEmpty(ServerName))
+                {
+                    _redemptionSession = new RedemptionSession(UserName, ServerName);
+                }
+                else if (!String.IsNullOrEmpty(_profileName))
+                {
+                    _redemptionSession = new RedemptionSession(_profileName);
+                }
+                else if (!_isLogin)
+                {
+                    _redemptionSession = new RedemptionSession();
+                }
+                else if (_rdoSession != null)
+                {
+                    _redemptionSession = new RedemptionSession(_rdoSession);
+                }
+                else if (_isUserExchangeProfile)
+                {
+                    _redemptionSession = new RedemptionSession(_exchangeProfile);
+                }
+                else
+                {
+                    _redemptionSession = new RedemptionSession(_exchangeAlias, _exchangeServerName);
+                }
+                Tracer.TraceMessage(@"Redemption Session was initialised");
+            }
+        }
+
+        /// <summary>
+        /// Walks the folder path from the root folder, comparing names ignoring case. A missing
+        /// folder gives null, or is created when [createIfAbsent] is set.
+        /// </summary>
+        private String GetFolderEntryID(IRedemptionFolder root,
+                                        String[] path,
+                                        ExchangeStoreType? createIfAbsent = null,
+                                        String[] folderPathClasses = null,
+                                        Action<String> beforeCreate = null,
+                                        Action<String> afterCreate = null)
+        {
+            if (path == null) { throw new ArgumentNullException(@"FolderPath"); }
+
+            var curFolder = root;
+            var entryID = root.EntryID;
+            for (Int32 i = 0; i < path.Length; i++)
+            {
+                String foundEntryID = null;
+                foreach (IRedemptionFolder item in curFolder.FolderList)
+                {
+                    // The wrappers are disposed when the loop ends, so only the Entry ID is kept.
+                    if (String.Equals(item.Name, path[i], StringComparison.OrdinalIgnoreCase))
+                    {
+                        foundEntryID = item.EntryID;
+                        break;
+                    }
+                }
+
+                if (foundEntryID == null)
+                {
+                    if (createIfAbsent == null) { return null; }
+
+                    if (beforeCreate != null) { beforeCreate(path[i]); }
+                    var folderClass = folderPathClasses != null && i < folderPathClasses.Length ? folderPathClasses[i] : null;
+                    foundEntryID = curFolder.FolderList.AddFolder(path[i], folderClass).EntryID;
+                    if (afterCreate != null) { afterCreate(path[i]); }
+                }
+
+                entryID = foundEntryID;
+                curFolder = _redemptionSession.GetFolderByEntryID(entryID);
+            }
+
+            return entryID;
+        }
+
+        /// <summary>
         /// Returns null for null input, which the query then formats as an empty literal.
         /// </summary>
         private static String EscapeQueryValue(String value)
@@ -1277,7 +1363,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             if (String.IsNullOrEmpty(exchangeAlias)) { throw new ArgumentNullException(@"ExchangeAlias"); }
                         }
                         Tracer.TraceMessage(@"Initialization of RDOSession was started");
-                        _rdoSession = RedemptionLoader.new_RDOSession();
+                        _rdoSession = Redemption.RedemptionLoader.new_RDOSession();
                         Tracer.TraceMessage(@"Initialization of RDOSession was completed");
 
                         if (isUserExchangeProfile)

@@ -26,65 +26,65 @@ namespace welvitec.ECOPlatform.ExchangeProvider.Content
         /// </summary>
         public static ExchangeField EntryID
         {
-            get { return new ExchangeField("EntryID", (long)RDOProperties.PR_ENTRYID, null, null, RDOPropType.dptBinary, RDOProperties.PR_ENTRYID.ToString()); }
+            get { return new ExchangeField("EntryID", (long)RDOProperties.PR_ENTRYID, null, null, RDOPropType.PT_BINARY, RDOProperties.PR_ENTRYID.ToString()); }
         }
 
         public static ExchangeField LongTermEntryID
         {
-            get { return new ExchangeField("LongTermEntryID", (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE, null, null, RDOPropType.dptBinary, RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE.ToString()); }
+            get { return new ExchangeField("LongTermEntryID", (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE, null, null, RDOPropType.PT_BINARY, RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE.ToString()); }
         }
 
         public static ExchangeField DeliveryTime
         {
-            get { return new ExchangeField("DeliveryTime", (long)RDOProperties.PR_MESSAGE_DELIVERY_TIME, null, null, RDOPropType.dptData, RDOProperties.PR_MESSAGE_DELIVERY_TIME.ToString()); }
+            get { return new ExchangeField("DeliveryTime", (long)RDOProperties.PR_MESSAGE_DELIVERY_TIME, null, null, RDOPropType.PT_SYSTIME, RDOProperties.PR_MESSAGE_DELIVERY_TIME.ToString()); }
         }
 
         public static ExchangeField Subject
         {
-            get { return new ExchangeField("Subject", (long)RDOProperties.PR_SUBJECT, null, null, RDOPropType.dptString, RDOProperties.PR_SUBJECT.ToString(), true); }
+            get { return new ExchangeField("Subject", (long)RDOProperties.PR_SUBJECT, null, null, RDOPropType.PT_STRING8, RDOProperties.PR_SUBJECT.ToString(), true); }
         }
 
         public static ExchangeField DisplayName
         {
-            get { return new ExchangeField("DisplayName", (long)RDOProperties.PR_DISPLAY_NAME, null, null, RDOPropType.dptString, RDOProperties.PR_DISPLAY_NAME.ToString()); }
+            get { return new ExchangeField("DisplayName", (long)RDOProperties.PR_DISPLAY_NAME, null, null, RDOPropType.PT_STRING8, RDOProperties.PR_DISPLAY_NAME.ToString()); }
         }
 
         public static ExchangeField HasPicture
         {
             // Named property: no tag, so it resolves through PropID and PropGUID.
-            get { return new ExchangeField("HasPicture", null, "8015", "{00062004-0000-0000-C000-000000000046}", RDOPropType.dptBool, "dispidHasPicture"); } 
+            get { return new ExchangeField("HasPicture", null, "8015", "{00062004-0000-0000-C000-000000000046}", RDOPropType.PT_BOOLEAN, "dispidHasPicture"); } 
         }
 
         public static ExchangeField Keywords
         {
             // PropID here is a name, not hex, so it resolves as a string-named property.
-            get { return new ExchangeField("Keywords", null, "Keywords", "{00020329-0000-0000-C000-000000000046}", RDOPropType.dptMVString, null); }
+            get { return new ExchangeField("Keywords", null, "Keywords", "{00020329-0000-0000-C000-000000000046}", RDOPropType.PT_MV_UNICODE, null); }
         }
 
         public static ExchangeField LastModificationTime
         {
-            get { return new ExchangeField("lastEditedDate", (long)RDOProperties.PR_LAST_MODIFICATION_TIME, null, null, RDOPropType.dptData, RDOProperties.PR_LAST_MODIFICATION_TIME.ToString()); }
+            get { return new ExchangeField("lastEditedDate", (long)RDOProperties.PR_LAST_MODIFICATION_TIME, null, null, RDOPropType.PT_SYSTIME, RDOProperties.PR_LAST_MODIFICATION_TIME.ToString()); }
 
         }
 
         public static ExchangeField AttachmentNumber
         {
-            get { return new ExchangeField("AttachmentNumber", (long)RDOProperties.PR_ATTACH_NUM, null, null, RDOPropType.dptString, RDOProperties.PR_ATTACH_NUM.ToString()); }
+            get { return new ExchangeField("AttachmentNumber", (long)RDOProperties.PR_ATTACH_NUM, null, null, RDOPropType.PT_STRING8, RDOProperties.PR_ATTACH_NUM.ToString()); }
         }
 
         public static ExchangeField AttachmentLongFileName
         {
-            get { return new ExchangeField("AttachmentLongFileName", (long)RDOProperties.PR_ATTACH_LONG_FILENAME, null, null, RDOPropType.dptString, RDOProperties.PR_ATTACH_LONG_FILENAME.ToString()); }
+            get { return new ExchangeField("AttachmentLongFileName", (long)RDOProperties.PR_ATTACH_LONG_FILENAME, null, null, RDOPropType.PT_STRING8, RDOProperties.PR_ATTACH_LONG_FILENAME.ToString()); }
         }
 
         public static ExchangeField AttachmentHidden
         {
-            get { return new ExchangeField("AttachmentHidden", (long)RDOProperties.PR_ATTACHMENT_HIDDEN, null, null, RDOPropType.dptBool, RDOProperties.PR_ATTACHMENT_HIDDEN.ToString()); }
+            get { return new ExchangeField("AttachmentHidden", (long)RDOProperties.PR_ATTACHMENT_HIDDEN, null, null, RDOPropType.PT_BOOLEAN, RDOProperties.PR_ATTACHMENT_HIDDEN.ToString()); }
         }
 
         public static ExchangeField AttachmentContactPhoto
         {
-            get { return new ExchangeField("AttachmentContactPhoto", (long)RDOProperties.PR_ATTACHMENT_CONTACTPHOTO, null, null, RDOPropType.dptString, RDOProperties.PR_ATTACHMENT_CONTACTPHOTO.ToString()); }
+            get { return new ExchangeField("AttachmentContactPhoto", (long)RDOProperties.PR_ATTACHMENT_CONTACTPHOTO, null, null, RDOPropType.PT_STRING8, RDOProperties.PR_ATTACHMENT_CONTACTPHOTO.ToString()); }
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider.Content
         /// Tag wins over ID and GUID; the result is either a boxed int or a
         /// RedemptionPropertyParameter.
         /// </summary>
-        public object ToProperty()
+        public dynamic ToProperty()
         {
             if (TagNum != null)
             {

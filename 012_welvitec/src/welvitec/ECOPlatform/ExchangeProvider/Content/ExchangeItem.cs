@@ -89,7 +89,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider.Content
         }
 
 
-        public ExchangeAttachment AddAttachment(string fileName, ExchangeFieldValue[] values = null)
+        public ExchangeAttachment AddAttachment(string fileName, params ExchangeFieldValue[] values)
         {
             if (fileName == null)
             {
