@@ -111,7 +111,8 @@ namespace welvitec.Core.Redemption
         /// </summary>
         public IRedemptionMail AsVCard
         {
-            // Created once on first access and cached; later calls return the same mail wrapper.
+            // Created on first access and cached until the picture changes; until then later calls
+            // return the same mail wrapper.
             get { return this.InitAsVCard(); }
         }
 
@@ -212,6 +213,9 @@ namespace welvitec.Core.Redemption
             RaiseObjectDisposedExceptionIfNecessary();
             // Replaces any existing picture, since a contact holds at most one.
             this._rdoObject.AddPicture(path);
+            // A vCard forwarded before the change holds the old picture.
+            if (_asVCard != null && !_asVCard.IsCustomDispose) Utils.DisposeNull(ref _asVCard);
+            _asVCard = null;
         }
 
         /// <summary>
@@ -222,6 +226,9 @@ namespace welvitec.Core.Redemption
             // Check for object disposed
             RaiseObjectDisposedExceptionIfNecessary();
             this._rdoObject.RemovePicture();
+            // A vCard forwarded before the change holds the old picture.
+            if (_asVCard != null && !_asVCard.IsCustomDispose) Utils.DisposeNull(ref _asVCard);
+            _asVCard = null;
         }
 
         #endregion
