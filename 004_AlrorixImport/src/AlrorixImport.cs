@@ -373,7 +373,7 @@ namespace AlrorixImport
                 int ce = 0;
                 int j = 0;
                 int cur = 0;
-                int total = ds.Tables["SourceMCL"].Rows.Count;
+                int total = ds.Tables["SourceMCL"].Select("ISNULL(SMTP,'') <> '' OR ISNULL(PIN,'') <> '' OR ISNULL(MobilePhone,'') <> ''").Length;
                 if (export_ind >= 0)
                     lock (export_cur)
                     {
@@ -919,7 +919,7 @@ namespace AlrorixImport
 
                     short retDialCodeUid = 0;
                     string phone = null, ext = null;
-                    string norm_val = Util.ParsePhoneNumber.Parse(_DS_DIAL_CODE, _IsAmericaPhoneNumbers, dc_uid, (short)_DefaultCountryCode, val, ref retDialCodeUid, ref phone, ref ext);
+                    string norm_val = Util.ParsePhoneNumber.Parse(_DS_DIAL_CODE, _IsAmericaPhoneNumbers, dc_uid, (short)_DefaultCountryCode, val ?? "", out retDialCodeUid, out phone, out ext);
                     if (retDialCodeUid <= 0)
                     {
                         file_content += "," + val;
@@ -1215,7 +1215,7 @@ namespace AlrorixImport
             MCLid = -1;
             ds = new DataSet("Recordset");
 
-            OleDbDataAdapter da = new OleDbDataAdapter();
+            RecordsetAdapter da = new RecordsetAdapter();
             Recordset rs = new Recordset();
 
             rs.Open(Path + "ListMCL.xml", "Provider=MSPersist;", CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 0); // refresh the recordset.

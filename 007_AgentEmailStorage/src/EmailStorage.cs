@@ -89,8 +89,7 @@ namespace AgentEmailStorage
             object objCDO;
 
             // Logon CDO
-            Type appType = Type.GetTypeFromProgID("MAPI.Session");
-            objCDO = Activator.CreateInstance(appType);
+            objCDO = null;
             if (!(objCDO == null))
             {
                 LogTrace("DoLogon:instantiated CDO");
@@ -100,8 +99,7 @@ namespace AgentEmailStorage
             if (g_objRDO == null)
             {
                 LogTrace("DoLogon:instantiating RDO");
-                appType = Type.GetTypeFromProgID("IAHelper.RDOSession");
-                g_objRDO = (Activator.CreateInstance(appType)) as RDOSession;
+                g_objRDO = RedemptionLoader.new_RDOSession();
             }
 
             if (g_objRDO != null)
@@ -331,7 +329,7 @@ namespace AgentEmailStorage
 
         private void LogTrace(string msg)
         {
-            welvitec.Logging.Logger.WriteText(msg, welvitec.Logging.Logger.InfoImportance.Detailed);
+            welvitec.Logging.Logger.WriteText(msg, welvitec.Logging.Logger.InfoImportance.Debug);
         }
 
         private RDOMail GetMessage(string EntryID)
@@ -551,28 +549,28 @@ namespace AgentEmailStorage
 
             if (Subject.Length > 0 && MessageClass.Length > 0)
             {
-                RestrictionAnd ra = tableFilter.SetKind(RestrictionKind.resAnd) as RestrictionAnd;
+                RestrictionAnd ra = tableFilter.SetKind(RestrictionKind.RES_AND) as RestrictionAnd;
 
-                RestrictionContent r1 = ra.Add(RestrictionKind.resContent) as RestrictionContent;
+                RestrictionContent r1 = ra.Add(RestrictionKind.RES_CONTENT) as RestrictionContent;
                 r1.lpProp = Subject;
                 r1.ulFuzzyLevel = ContentFuzzyLevel.FL_IGNORECASE;
                 r1.ulPropTag = PR_SUBJECT;
 
-                RestrictionContent r2 = ra.Add(RestrictionKind.resContent) as RestrictionContent;
+                RestrictionContent r2 = ra.Add(RestrictionKind.RES_CONTENT) as RestrictionContent;
                 r2.lpProp = MessageClass;
                 r2.ulFuzzyLevel = ContentFuzzyLevel.FL_IGNORECASE;
                 r2.ulPropTag = PR_MESSAGE_CLASS;
             }
             else if (MessageClass.Length > 0)
             {
-                RestrictionContent r2 = tableFilter.SetKind(RestrictionKind.resContent) as RestrictionContent;
+                RestrictionContent r2 = tableFilter.SetKind(RestrictionKind.RES_CONTENT) as RestrictionContent;
                 r2.lpProp = MessageClass;
                 r2.ulFuzzyLevel = ContentFuzzyLevel.FL_IGNORECASE;
                 r2.ulPropTag = PR_MESSAGE_CLASS;
             }
             else
             {
-                RestrictionContent r1 = tableFilter.SetKind(RestrictionKind.resContent) as RestrictionContent;
+                RestrictionContent r1 = tableFilter.SetKind(RestrictionKind.RES_CONTENT) as RestrictionContent;
                 r1.lpProp = Subject;
                 r1.ulFuzzyLevel = ContentFuzzyLevel.FL_IGNORECASE;
                 r1.ulPropTag = PR_SUBJECT;
