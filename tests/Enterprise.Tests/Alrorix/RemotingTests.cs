@@ -17,6 +17,9 @@ namespace Enterprise.Tests.Alrorix
 
         private static Remote Publish()
         {
+            // The AlrorixImport service publishes its own facade at the same URI in OnStart, which
+            // must run before any client registration; see AlrorixService.
+            AlrorixImport.AlrorixService.Start();
             Remote server = new Remote();
             RemoteClassUtil.MarshalRemoteClass(3308, "alrorixremoting", server, RemoteClassUtil.SinkProviderType.BinaryIncludeXmlExceptions);
             return server;
