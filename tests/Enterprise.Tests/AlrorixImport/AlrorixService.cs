@@ -63,11 +63,17 @@ namespace Enterprise.Tests.AlrorixImport
             Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "c:"));
             ExchangeStore exchange = new ExchangeStore();
             ExchangeDir = exchange.Dir;
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            // The test runner unloads the tests' AppDomain before the process exits.
+            EventHandler cleanUp = (sender, e) =>
             {
-                exchange.Dispose();
-                Directory.Delete(AgentFolder, true);
+                if (Directory.Exists(AgentFolder))
+                {
+                    exchange.Dispose();
+                    Directory.Delete(AgentFolder, true);
+                }
             };
+            AppDomain.CurrentDomain.DomainUnload += cleanUp;
+            AppDomain.CurrentDomain.ProcessExit += cleanUp;
 
             RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\welvitec\welvitecAgent");
             object[] previous = Array.ConvertAll(RegistryValues, name => key.GetValue(name));
