@@ -76,7 +76,7 @@ namespace welvitec.ECOPlatform.DataDictionary
         public static ExchangeSource GetExchangeSource()
         {
             // Returns a new source on every call. Nothing is cached.
-            return new ExchangeSource(null, null, ExchangeStoreType.Default);
+            return new ExchangeSource(null, null, ExchangeStoreType.Auto);
         }
 
         private static object _instanceLockObject = new object();

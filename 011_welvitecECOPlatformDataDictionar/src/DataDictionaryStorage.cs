@@ -6,10 +6,8 @@ using System.Threading;
 using welvitec.Core;
 using welvitec.Core.Common;
 using welvitec.Core.Diagnostics;
-using welvitec.ECOPlatform.Core.Communication.Contracts.Ad;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Communication.Contracts.Exchange;
 using welvitec.ECOPlatform.DataDictionary.ContactSource;
 using welvitec.ECOPlatform.DataDictionary.Database;
 using welvitec.ECOPlatform.DataDictionary.Exchange;
@@ -289,10 +287,10 @@ namespace welvitec.ECOPlatform.DataDictionary
                             {
                                 switch (key)
                                 {
-                                    case ExchangeProviderType.ExtendedMAPI:
-                                    case ExchangeProviderType.RedemptionMAPI:
+                                    case ExchangeProviderType.FENRELIA2:
+                                    case ExchangeProviderType.RDO:
                                         {
-                                            // ExtendedMAPI and RedemptionMAPI share one filter: a
+                                            // FENRELIA2 and RDO share one filter: a
                                             // column qualifies if it has an ExchangeId, or if it
                                             // has both a property ID and a property GUID. A column
                                             // that has only one of the two is excluded.
@@ -666,7 +664,7 @@ namespace welvitec.ECOPlatform.DataDictionary
 
                 // The Exchange removal runs against the public store and is keyed by the mail
                 // entry ID. The name is passed only for ACS.
-                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.Public))
+                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.PublicStore))
                     exchangeSource.RemoveACS(acsItem.SourceMailEntryID, storageItem.Name);
 
                 Tracer.TraceMessage("Removing ACS finished successfully for EntryID: " + acsItem.SourceMailEntryID);
@@ -697,7 +695,7 @@ namespace welvitec.ECOPlatform.DataDictionary
 
                 Tracer.TraceMessage("Removing BES was started for EntryID: " + besItem.SourceMailEntryID);
 
-                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.Public))
+                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.PublicStore))
                     exchangeSource.RemoveBES(besItem.SourceMailEntryID);
 
                 Tracer.TraceMessage("Removing BES finished successfully for EntryID: " + besItem.SourceMailEntryID);
@@ -809,7 +807,7 @@ namespace welvitec.ECOPlatform.DataDictionary
                         throw new Exception("[" + DataDictionaryContainer.eData.ActiveDirectorySourceName + "] ACS cannot be added");
                 }
 
-                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.Public))
+                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.PublicStore))
                 {
                     if (addingMode)
                     {
@@ -862,7 +860,7 @@ namespace welvitec.ECOPlatform.DataDictionary
                 else
                     Tracer.TraceMessage("Updating BES was started for Name: " + besItem.Name);
 
-                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.Public))
+                using (var exchangeSource = new ExchangeSource(storeType: ExchangeStoreType.PublicStore))
                 {
                     if (addingMode)
                     {

@@ -28,7 +28,7 @@ namespace welvitec.ECOPlatform.DataDictionary
         /// Reloads every item of the given type. onlyEmptyItems limits the reload to items with no
         /// contacts. setCompletion receives progress and reportProgress receives status text.
         /// </summary>
-        void ReloadAllDataDictionaryItems(Contract.DataDictionaryItemType groupItemsType, Boolean onlyEmptyItems, Boolean isIncremental, Action<int> setCompletion, Action<string> reportProgress);
+        void ReloadAllDataDictionaryItems(Contract.DataDictionaryItemType groupItemsType, Boolean onlyEmptyItems, Boolean isIncremental, Action<int> setCompletion = null, Action<string> reportProgress = null);
         /// <summary>
         /// Перечитать список элементов DataDictionary
         /// </summary>

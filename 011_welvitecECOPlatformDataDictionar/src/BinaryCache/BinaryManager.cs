@@ -8,7 +8,6 @@ using System.Runtime.Serialization.Json;
 using Newtonsoft.Json;
 using welvitec.ECOPlatform.DataDictionary.StorageData;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Communication.Contracts.Exchange;
 using System.Threading;
 using welvitec.Core.Diagnostics;
 using welvitec.Core.Common;
@@ -86,7 +85,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                     // The key is the current UTC file time and becomes this caller's ticket ID;
                     // the handles gathered are those of every caller already queued or working on
                     // the same path, compared case-insensitively.
-                    KeyValuePair<long, EventWaitHandle[]> result = new KeyValuePair<long, EventWaitHandle[]>(DateTime.UtcNow.ToFileTimeUtc(), (from EventWaitHandle item
+                    KeyValuePair<long, EventWaitHandle[]> result = new KeyValuePair<long, EventWaitHandle[]>(DateTime.UtcNow.ToFileTimeUtc(), (from BinaryEvent item
                                                                                                      in (from BinaryEvent item
                                                                                                           in _manageBinaryEvents
                                                                                                           where String.Compare(item.FilePath, filePath, true) == 0

@@ -1,7 +1,6 @@
 using welvitec.Core.Common;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.DataDictionary.ContactSource;
-using welvitec.ECOPlatform.DataDictionary.Extensions;
 using welvitec.ECOPlatform.DataDictionary.StorageData;
 using Newtonsoft.Json;
 using System;
@@ -403,7 +402,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
             var updatedACSs = new List<StorageAlternateContactSource>();
 
             // Obtain all ACSs
-            using (var exchange = new Exchange.ExchangeSource(null, null, ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.McrExchange))
+            using (var exchange = new Exchange.ExchangeSource(null, null, ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.PublicStore))
             {
                 //Get latest circulation of the custom ACSs
                 //Refresh the list of ACSs from Exchange
@@ -656,11 +655,11 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
             var removedBESs = new List<StorageBlackberryServerConnector>();
             var updatedBESs = new List<StorageBlackberryServerConnector>();
 
-            using (var exchange = new Exchange.ExchangeSource(null, null, ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.McrExchange))
+            using (var exchange = new Exchange.ExchangeSource(null, null, ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.PublicStore))
             {
                 // The Exchange connection is closed before the cache is touched, so no write lock
                 // is held during the network call.
-                besArray = Extensions.Extensions.ToBesStorageArray(exchange.GetBESArray());
+                besArray = exchange.GetBESArray().ToBesStorageArray();
             }
 
             _besCache.ExecWrite(delegate
@@ -922,7 +921,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                         // An incremental update is tried only when incremental was requested, the
                         // provider supports it, the source is not a non-MCR Exchange source, and a
                         // previous incremental date exists (greater than MinValue).
-                        bool isReloadSchema = !tryIncrementUpdate || isTotalUpdateNeeded;
+                        bool isReloadSchema = (contactSourceProvider is ITotallyUpdatable) ? isTotalUpdateNeeded : (!tryIncrementUpdate || isTotalUpdateNeeded);
 
                         // After a failed update or with no columns, the cached contacts cannot be
                         // trusted, so a full schema reload is forced. Columns is dereferenced
@@ -978,11 +977,11 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                         var contactsForDelete = new List<StorageSourceContact>();
                         var changedContacts = (new ChangedSourceContact[0]).AsEnumerable();
                         // A totally updatable provider returns contacts only when a full update is
-                        // due; otherwise the set is empty. Only other providers fall back to
+                        // due or its cleared schema was reloaded; otherwise the set is empty. Only other providers fall back to
                         // incremental or full enumeration.
                         if (contactSourceProvider is ITotallyUpdatable)
                         {
-                            if (isTotalUpdateNeeded)
+                            if (isTotalUpdateNeeded || isReloadSchema)
                             {
                                 changedContacts =
                                     (from contactItem in (contactSourceProvider as ITotallyUpdatable).LoadContacts()
@@ -1416,7 +1415,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
 
                         foreach (HHMobileType typeItem in Enum.GetValues(typeof(HHMobileType)))
                         {
-                            if (typeItem != HHMobileType.Unknown)
+                            if (typeItem != HHMobileType.Ignore)
                             {
                                 var res = sourceBesItem.Columns.FirstOrDefault(
                                     columnItem => string.Compare(columnItem.Name, typeItem.ToString(), true) == 0);
@@ -1596,7 +1595,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                         _acsCache.CacheDump.Select(item => item.Name+"{"+item.TrustRanking.ToString()+"}")
                         .Join(", "), Diagnostics.EntryType.Information);
                     using (var exchange = new Exchange.ExchangeSource(null, null,
-                        ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.McrExchange))
+                        ECOPlatform.Core.Communication.Contracts.Common.ExchangeStoreType.PublicStore))
                     {
                         //Refresh ranking order from Exchange configuration item
                         foreach (var acsItem in _acsCache.CacheDump)

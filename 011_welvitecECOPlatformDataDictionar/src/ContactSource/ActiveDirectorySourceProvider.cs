@@ -14,7 +14,6 @@ using welvitec.ECOPlatform.Core.ActiveDirectory;
 
 using welvitec.ECOPlatform.ExchangeProvider;
 
-using EventArgs = welvitec.Core.EventArgs;
 
 
 namespace welvitec.ECOPlatform.DataDictionary.ContactSource

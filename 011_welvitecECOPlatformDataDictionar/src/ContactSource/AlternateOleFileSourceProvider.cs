@@ -36,11 +36,11 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
             var result = false;
             try
             {
-                using (var connection = new OleDbConnection(ConnectionString))
                 {
+                    var connection = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = ConnectionString };
                     // The OLE DB connection is never opened here; DataSource is parsed from the
                     // connection string, so only the file path is read, not the database.
-                    var info = new FileInfo(connection.DataSource);
+                    var info = new FileInfo((string)connection["Data Source"]);
                     if (info.LastWriteTimeUtc > dateTimeUtc)
                     {
                         result = true;
@@ -116,9 +116,9 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
         /// </summary>
         private string ConnectionToFilePath(string connectionString)
         {
-            using (var conn = new OleDbConnection(connectionString))
             {
-                return conn.DataSource;
+                var conn = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = connectionString };
+                return (string)conn["Data Source"];
             }
         }
     }

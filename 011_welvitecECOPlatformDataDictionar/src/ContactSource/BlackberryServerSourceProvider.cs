@@ -53,13 +53,13 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
                 if (propName == DataDictionaryContainer.eData.BlackberryContactProtocolField)
                 {
                     int protocol;
-                    // A non-numeric protocol falls through to the base translation. A number
-                    // outside 1..Length gives an empty string.
+                    // A non-numeric protocol falls through to the base translation. Protocol n
+                    // (1..Length) is the n-th value; a number outside gives an empty string.
                     if (int.TryParse(propValue.ToString(), out protocol))
                     {
                         if (protocol > 0 && protocol <= DataDictionaryContainer.eData.BlackberryContactProtocolValues.Length)
                         {
-                            return DataDictionaryContainer.eData.BlackberryContactProtocolValues[protocol];
+                            return DataDictionaryContainer.eData.BlackberryContactProtocolValues[protocol - 1];
                         }
                         return string.Empty;
                     }

@@ -64,7 +64,7 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
                             FirstOrDefault(item => item.FieldName.ToLower() == dataColumn.ColumnName.ToLower() ||
                                                    item.OleAttr != null && item.OleAttr.ToLower() == dataColumn.ColumnName.ToLower()) ??
                            new SourceProviderColumn(null, dataColumn.ColumnName, ExchangeSourceType.AnyPublicFolder,
-                                                    null, null, null, RDOPropType.None, null, dataColumn.ColumnName,
+                                                    null, null, null, RDOPropType.PT_UNSPECIFIED, null, dataColumn.ColumnName,
                                                     null);
 
                     // When two file columns resolve to the same FieldName (for example, one
@@ -214,7 +214,7 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
 
                     // Copies the recordset rows into a table named "Table". Every other method
                     // reads it as Tables[0].
-                    dataAdap.Fill(_dataSet, adoRec, "Table");
+                    new RecordsetAdapter().Fill(_dataSet, adoRec, "Table");
                 }
                 catch (ThreadAbortException)
                 {

@@ -108,22 +108,22 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 					Tracer.TraceMessage("[" + itemPair.Key + "] column was not found and will be skipped", EntryType.Warning);
 				else switch (matchedColumn.ExchangeValueType)
 				{
-					case RDOPropType.PR_LONG:
+					case RDOPropType.PT_LONG:
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(itemPair.Value, 0)));
 						break;
-					case RDOPropType.PR_INT64:
+					case RDOPropType.PT_I8:
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(itemPair.Value, 0L)));
 						break;
-					case RDOPropType.PR_BOOLEAN:
+					case RDOPropType.PT_BOOLEAN:
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(itemPair.Value, false)));
 						break;
-					case RDOPropType.PR_STRING8:
+					case RDOPropType.PT_STRING8:
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(itemPair.Value));
 						break;
-					case RDOPropType.PR_SYSTTIME:
+					case RDOPropType.PT_SYSTIME:
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(itemPair.Value, DateTime.MinValue)));
 						break;
-					case RDOPropType.PR_MV_STRING8:
+					case RDOPropType.PT_MV_UNICODE:
 						// Multi-value strings are converted to a string array; the null second
 						// argument means no separator is supplied for this field.
 						SetFieldValue(matchedColumn.FieldName, new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(itemPair.Value, (String[])null), (String)null));
@@ -146,22 +146,22 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 			{
 				switch (itemPair.ValueType)
 				{
-					case RDOPropType.PR_LONG:
+					case RDOPropType.PT_LONG:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<int>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0))).Value));
 						break;
-					case RDOPropType.PR_INT64:
+					case RDOPropType.PT_I8:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<long>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0L))).Value));
 						break;
-					case RDOPropType.PR_BOOLEAN:
+					case RDOPropType.PT_BOOLEAN:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<bool>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, false))).Value));
 						break;
-					case RDOPropType.PR_STRING8:
+					case RDOPropType.PT_STRING8:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<String>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(exchangeValue))));
 						break;
-					case RDOPropType.PR_SYSTTIME:
+					case RDOPropType.PT_SYSTIME:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<DateTime>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, DateTime.MinValue))).Value));
 						break;
-					case RDOPropType.PR_MV_STRING8:
+					case RDOPropType.PT_MV_UNICODE:
 						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<String[]>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, (String[])null), (String)null))));
 						break;
 					default:

@@ -219,7 +219,7 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 						return new ExchangeCachedFieldValue((Object)exchangeValueTransformed, exchangeValueTransformed.ToString());
 					}).Value;
 			}
-			set { SetFieldValue(DataDictionaryContainer.eData.BlackberryServerMDSIdentity.FieldName, new ExchangeCachedFieldValue((Object)value, value.ToString())); }
+			set { SetFieldValue(DataDictionaryContainer.eData.BlackberryServerMDSIdentity.FieldName, new ExchangeCachedFieldValue((Object)new NullableClass<ExchangeMdsIdentity>(value), value.ToString())); }
 		}
 
         /// <summary>

@@ -2,14 +2,9 @@ using System;
 using System.IO;
 using welvitec.ECOPlatform.ExchangeProvider.Content;
 using welvitec.ECOPlatform.ExchangeProvider;
-using welvitec.ECOPlatform.DataDictionary.DataContract;
-using welvitec.ECOPlatform.DataDictionary.DBContext;
 using welvitec.Core;
 using welvitec.Core.Common;
-using welvitec.Core.Common.Logging;
 using welvitec.ECOPlatform.Core;
-using welvitec.Core.Common.Exchange;
-using welvitec.Core.Common.Reflection;
 
 namespace welvitec.ECOPlatform.DataDictionary.Exchange
 {

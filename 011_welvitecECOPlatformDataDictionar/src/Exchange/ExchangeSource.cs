@@ -920,7 +920,7 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 			return result;
 		}
 		
-		internal string AddMCRContact(ExchangeContact contact)
+		internal string AddMCRContact(welvitec.ECOPlatform.ExchangeProvider.Content.ExchangeContact contact)
 		{
 			RaiseObjectDisposedExceptionIfNecessary();
 			return _exchangeProvider.AddContactItem(DataDictionaryContainer.eData.GetMcrFolderEntryID(_exchangeProvider), contact);

@@ -41,12 +41,19 @@ namespace welvitec.ECOPlatform.DataDictionary.Merge
         }
 
         /// <summary>
-        /// Looks up only Email1, so the contact must have a non-empty Email1 that is already
-        /// mapped, or the dictionary lookup throws.
+        /// Finds the group by the first of Email1, Email2 and Email3 that is mapped; a contact in
+        /// no group removes and adds nothing.
         /// </summary>
         public RemovedAdded<MergedContact> RemoveMergingContact(MergingContact contact)
         {
-            var current = _mapping[contact.Email1];
+            var key = new[] { contact.Email1, contact.Email2, contact.Email3 }.FirstOrDefault(email => !string.IsNullOrEmpty(email) && _mapping.ContainsKey(email));
+            if (key == null)
+            {
+                Tracer.TraceMessage(string.Format("Merging contact {0} is in no merged contact", contact), EntryType.Warning);
+                return new RemovedAdded<MergedContact>(new MergedContact[0], new MergedContact[0]);
+            }
+
+            var current = _mapping[key];
 
             var mergedContacts = current.SourceContacts.ToSet();
 

@@ -4,7 +4,6 @@ using System.Linq;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using Contract = welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Utils;
 using welvitec.Core;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using welvitec.ECOPlatform.DataDictionary.StorageData;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Utils;
 using Newtonsoft.Json;
 
 namespace welvitec.ECOPlatform.DataDictionary.StorageData

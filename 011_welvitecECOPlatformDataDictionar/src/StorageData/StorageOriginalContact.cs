@@ -2,7 +2,6 @@ using System;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using Contract = welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Utils;
 using welvitec.Core;
 using Newtonsoft.Json;
 

@@ -5,8 +5,6 @@ using System.Linq;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using Contract = welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Communication.Contracts.Sugar;
-using welvitec.ECOPlatform.Core.Utils;
 using Newtonsoft.Json;
 
 namespace welvitec.ECOPlatform.DataDictionary.StorageData

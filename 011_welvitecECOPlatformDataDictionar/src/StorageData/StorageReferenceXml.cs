@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using Contract = welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Utils;
 using welvitec.Core;
 using Newtonsoft.Json;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using Contract = welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
 using welvitec.ECOPlatform.Core.Communication.Contracts.DataDictionary;
-using welvitec.ECOPlatform.Core.Communication.Contracts.Sugar;
-using welvitec.ECOPlatform.Core.Utils;
 using Newtonsoft.Json;
 
 namespace welvitec.ECOPlatform.DataDictionary.StorageData

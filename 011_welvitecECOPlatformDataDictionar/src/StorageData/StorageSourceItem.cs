@@ -14,7 +14,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
     public abstract class StorageSourceItem : StorageItem
     {
         #region base members
-        abstract internal ContactSourceProviderBase ToContactSourceProvider(Action<int> setCompletion, int minCompletion, int maxCompletion, string[] specificColumns);
+        abstract internal ContactSourceProviderBase ToContactSourceProvider(Action<int> setCompletion = null, int minCompletion = 0, int maxCompletion = 100, string[] specificColumns = null);
         #endregion
 
         #region constructors
