@@ -93,15 +93,19 @@ namespace welvitec.ECOPlatform.DataDictionary
         }
 
         /// <summary>
-        /// Disposes the items that are disposable; an item shared with another collection ignores the second Dispose.
+        /// Disposes the items that are disposable; an item shared with another collection ignores
+        /// the second Dispose. The finalizer leaves them alone: another collection may hold them.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            foreach (T item in _list)
+            if (disposing)
             {
-                var disposable = item as IDisposable;
-                if (disposable != null)
-                    disposable.Dispose();
+                foreach (T item in _list)
+                {
+                    var disposable = item as IDisposable;
+                    if (disposable != null)
+                        disposable.Dispose();
+                }
             }
 
             base.Dispose(disposing);
