@@ -166,5 +166,106 @@ namespace Enterprise.Tests.DataDictionary
             Assert.False(File.Exists(_host.CacheFile("Partners")));
             Assert.Equal(new[] { "Active Directory", Mcr }, BinaryManager.Instance.Load<List<StorageAlternateContactSource>>(_host.Data.BinaryCacheAcsListFilePath).Select(s => s.Name).OrderBy(n => n));
         }
+        [Fact]
+        public void T08_J6_AddsRenamesAndRemovesAnAcsDefinition()
+        {
+            _host.StartExchange();
+            TestDataDictionaryExternalData data = _host.Data;
+            AlternateContactSource crm = SqlSource("CRM");
+            bool remerge;
+
+            Storage.AddOrUpdateDataDictionaryItem(crm, out remerge);
+
+            Assert.True(remerge);
+            Assert.Equal(10, crm.TrustRanking);
+            Assert.Equal(10, TrustRanking("CRM"));
+            ExchangeItem mail = ConfigMails(data.AlternateContactSourceMailClass, ExchangeField.Subject, data.AlternateContactSourceConnectionString).Single();
+            Assert.Equal(new[] { "CRM", "Provider=SQLOLEDB;Data Source=crm" }, mail.Fields.Select(f => f.Value));
+            Assert.Equal(mail.LongTermEntryID, crm.SourceMailEntryID);
+            Assert.True(File.Exists(_host.CacheFile("CRM")));
+
+            crm.Name = "CRM 2";
+            Storage.AddOrUpdateDataDictionaryItem(crm, out remerge);
+            Assert.Equal("CRM 2", ConfigMails(data.AlternateContactSourceMailClass, ExchangeField.Subject).Single().Fields.Single().Value);
+            Assert.Equal(10, TrustRanking("CRM 2"));
+            Assert.NotNull(Storage.GetStorageItem(DataDictionaryItemType.SqlServer, "CRM 2"));
+
+            Assert.True(Storage.RemoveDataDictionaryItem(DataDictionaryItemType.SqlServer, "CRM 2"));
+            Assert.Empty(ConfigMails(data.AlternateContactSourceMailClass, ExchangeField.Subject));
+            Assert.Null(Storage.GetStorageItem(DataDictionaryItemType.SqlServer, "CRM 2"));
+            Assert.False(File.Exists(_host.CacheFile("CRM 2")));
+
+            // The MCR and AD names are reserved.
+            Assert.Throws<Exception>(() => Storage.AddOrUpdateDataDictionaryItem(SqlSource(Mcr), out remerge));
+            Assert.Throws<Exception>(() => Storage.AddOrUpdateDataDictionaryItem(SqlSource("Active Directory"), out remerge));
+            Assert.Throws<Exception>(() => Storage.RemoveDataDictionaryItem(DataDictionaryItemType.Mcr, Mcr));
+        }
+
+        [Fact]
+        public void T09_J6_AddsAndRemovesABesDefinition()
+        {
+            _host.StartExchange();
+            TestDataDictionaryExternalData data = _host.Data;
+            var services = new[]
+            {
+                new BlackberryServerService("BES01_MAPI", "bes01", "S1", "5.0", null),
+                new BlackberryServerService("BES02_MAPI", "bes02", "S2", "5.0", null)
+            };
+            var bes = new BlackberryServerConnector(DataDictionaryItemType.BlackberryServerConnector, null, null, null, true, DateTime.MinValue, DateTime.MinValue,
+                                                    "SQL", services, "Provider=SQLOLEDB;Data Source=bes-sql", "bes-sql", "BESMgmt", new[] { "mds1@example.test" },
+                                                    true, "mds-host", null, null, true, new BlackberryServerMdsIdentity("mds", "secret"));
+            bool remerge;
+
+            StorageItem item = Storage.AddOrUpdateDataDictionaryItem(bes, out remerge);
+
+            ExchangeItem mail = ConfigMails(data.BlackberryServerMailClass, data.BlackberryServerDataSource, data.BlackberryServerCatalog,
+                                            data.BlackberryServerServices, data.BlackberryServerMDSIdentity).Single();
+            Assert.Equal(new[] { "bes-sql", "BESMgmt", "BES01_MAPI,bes01,S1,5.0|BES02_MAPI,bes02,S2,5.0", "mds:secret" }, mail.Fields.Select(f => f.Value));
+            BlackberryServerConnector cached = Storage.GetContractGroup<BlackberryServerConnector>().Single();
+            Assert.Equal(new object[] { item.Name, "bes02", "mds" }, new object[] { cached.Name, cached.Servers[1].MachineName, cached.MDSIdentity.Name });
+
+            Assert.True(Storage.RemoveDataDictionaryItem(DataDictionaryItemType.BlackberryServerConnector, item.Name));
+            Assert.Empty(ConfigMails(data.BlackberryServerMailClass, ExchangeField.Subject));
+            Assert.Empty(Storage.GetContractGroup<BlackberryServerConnector>());
+        }
+
+        [Fact]
+        public void T10_TrustRankingFollowsTheOrderAndKeepsMcrAndAdApart()
+        {
+            _host.StartExchange();
+            bool remerge;
+            AlternateContactSource first = SqlSource("First"), second = SqlSource("Second");
+            Storage.AddOrUpdateDataDictionaryItem(first, out remerge);
+            Storage.AddOrUpdateDataDictionaryItem(second, out remerge);
+            Assert.Equal(new[] { 1, 10, 11, 12 }, new[] { Mcr, "First", "Second", "Active Directory" }.Select(TrustRanking));
+
+            second.TrustRanking = 10;
+            Storage.AddOrUpdateDataDictionaryItem(second, out remerge);
+
+            Assert.True(remerge);
+            Assert.Equal(new[] { 1, 11, 10, 12 }, new[] { Mcr, "First", "Second", "Active Directory" }.Select(TrustRanking));
+            Storage.RemoveDataDictionaryItem(DataDictionaryItemType.SqlServer, "Second");
+            Assert.Equal(new[] { 1, 10, 11 }, new[] { Mcr, "First", "Active Directory" }.Select(TrustRanking));
+            Storage.RemoveDataDictionaryItem(DataDictionaryItemType.SqlServer, "First");
+        }
+
+        [Fact]
+        public void T11_J8_GivesTheMcrContactPictureInTheAskedSize()
+        {
+            _host.StartExchange();
+            string dora;
+            using (IExchangeProvider provider = ExchangeProviderCreator.CreateInstance(true, ExchangeStoreType.PublicStore))
+            {
+                string folder = provider.GetFolderEntryID(TestDataDictionaryExternalData.McrPath);
+                dora = provider.GetFolderItems(folder, new[] { ExchangeField.Subject }).Single(item => item.Fields[0].Value == "Dora Fox").LongTermEntryID;
+                provider.AddPictureFromFile(folder, dora, _host.Exchange.PicturePath);
+            }
+
+            byte[] jpeg = Storage.GetMcrContactPicture("uniqueID", dora, 48);
+
+            using (var picture = new Bitmap(new MemoryStream(jpeg)))
+                Assert.Equal(new Size(48, 48), picture.Size);
+            Assert.Equal(new[] { dora + ".jpg", dora + "_48.jpg" }, FileNames(Runtime.PicturesPath));
+        }
     }
 }
