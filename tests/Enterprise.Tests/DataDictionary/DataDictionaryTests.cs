@@ -152,7 +152,21 @@ namespace Enterprise.Tests.DataDictionary
         }
 
         [Fact]
-        public void T07_J4_RefreshesTheAcsListFromExchange()
+        public void T07_RemovingASourceTakesItsContactsOutOfTheMergedList()
+        {
+            _host.StartExchange();
+
+            Assert.True(Storage.RemoveDataDictionaryItem(DataDictionaryItemType.SqlServer, "Partners"));
+
+            StorageMergedContacts merged = Storage.GetMergedContactsItem();
+            StorageMergedContact anna = merged.GetMergedContact("email1", "anna@example.test", true);
+            Assert.Equal(new[] { "Annie", "Suppliers" }, new[] { Value(anna, merged.Columns, "firstName"), anna.OriginalContacts.Single().StorageName });
+            Assert.Null(merged.GetMergedContact("email1", "zoe@example.test"));
+            Assert.False(File.Exists(_host.CacheFile("Partners")));
+        }
+
+        [Fact]
+        public void T08_J4_RefreshesTheAcsListFromExchange()
         {
             _host.StartExchange();
 
@@ -163,11 +177,11 @@ namespace Enterprise.Tests.DataDictionary
                          sources.SelectMany(s => new object[] { s.Name, s.Type, s.TrustRanking }));
             Assert.Equal(_host.Data.McrFolderEntryID, sources[1].FolderEntryID);
             Assert.Equal(Mcr, ConfigMails(_host.Data.MasterContactRepositoryMailClass, ExchangeField.Subject).Single().Fields.Single().Value);
-            Assert.False(File.Exists(_host.CacheFile("Partners")));
+            Assert.False(File.Exists(_host.CacheFile("Suppliers")));
             Assert.Equal(new[] { "Active Directory", Mcr }, BinaryManager.Instance.Load<List<StorageAlternateContactSource>>(_host.Data.BinaryCacheAcsListFilePath).Select(s => s.Name).OrderBy(n => n));
         }
         [Fact]
-        public void T08_J6_AddsRenamesAndRemovesAnAcsDefinition()
+        public void T09_J6_AddsRenamesAndRemovesAnAcsDefinition()
         {
             _host.StartExchange();
             TestDataDictionaryExternalData data = _host.Data;
@@ -202,7 +216,7 @@ namespace Enterprise.Tests.DataDictionary
         }
 
         [Fact]
-        public void T09_J6_AddsAndRemovesABesDefinition()
+        public void T10_J6_AddsAndRemovesABesDefinition()
         {
             _host.StartExchange();
             TestDataDictionaryExternalData data = _host.Data;
@@ -230,7 +244,7 @@ namespace Enterprise.Tests.DataDictionary
         }
 
         [Fact]
-        public void T10_TrustRankingFollowsTheOrderAndKeepsMcrAndAdApart()
+        public void T11_TrustRankingFollowsTheOrderAndKeepsMcrAndAdApart()
         {
             _host.StartExchange();
             bool remerge;
@@ -250,7 +264,7 @@ namespace Enterprise.Tests.DataDictionary
         }
 
         [Fact]
-        public void T11_J8_GivesTheMcrContactPictureInTheAskedSize()
+        public void T12_J8_GivesTheMcrContactPictureInTheAskedSize()
         {
             _host.StartExchange();
             string dora;
