@@ -14,13 +14,14 @@ namespace welvitec.PublicFolderMigrationWizard
 {
     /// <summary>
     /// Brings the external database schema up to Configuration_.ExternalSSUDatabaseActualVersion by
-    /// applying numbered steps in order. The known version is cached for the life of the process.
+    /// applying numbered steps in order. The version is read once per call of
+    /// UpdateDatabaseToActualVersion.
     /// </summary>
     public static class DatabaseManagerExternal
     {
         /// <summary>
-        /// -1 means not yet read. The value is static, so it is shared by every connection string
-        /// used in this process.
+        /// -1 means not yet read. UpdateDatabaseToActualVersion resets it, so each call reads the
+        /// version of the database it is given.
         /// </summary>
         private static int _databaseVersion = -1;
         
@@ -66,8 +67,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
         private static int InitDatabaseVersion(string directConnectionString,bool isNewDatabase)
         {
-            // The version is read once. Later calls return the cached value even when given a
-            // different connection string or isNewDatabase flag.
+            // The version is read once per update; the steps then raise it.
             if (_databaseVersion == -1)
             {
                 try
@@ -102,6 +102,7 @@ namespace welvitec.PublicFolderMigrationWizard
         /// </summary>
         public static void UpdateDatabaseToActualVersion(string directConnectionString, string connectionString,bool isNewDatabase=false)
         {
+            _databaseVersion = -1;
             InitDatabaseVersion(directConnectionString, isNewDatabase);
 
             if (DatabaseVersion != Configuration_.ExternalSSUDatabaseActualVersion)

@@ -134,29 +134,29 @@ namespace welvitec.PublicFolderMigrationWizard
         public ExchangeLogic(String userName, String serverName, ExchangeProviderType providerType)
         {
             _exchangeProviderDefaultStore = ExchangeProviderCreator.CreateInstance(userName, serverName
-                , ExchangeStoreType.DefaultStore, providerType);
+                , ExchangeStoreType.MailboxStore, providerType);
             _exchangeProviderPublicFolder = ExchangeProviderCreator.CreateInstance(userName, serverName
-                , ExchangeStoreType.IPM_PUBLIC, providerType);
+                , ExchangeStoreType.PublicStore, providerType);
             
             // Both the field list and the column collection come from the data dictionary for this
             // provider type, so Columns matches the fields that are read.
-            _properties = GetProperties(providerType,ExchangeSourceType.Contact,out _columns);
+            _properties = GetProperties(providerType,ExchangeSourceType.AnyPublicFolder,out _columns);
         }
         public ExchangeLogic(String profile)
         {
-            _exchangeProviderDefaultStore = ExchangeProviderCreator.CreateInstance(profile, ExchangeStoreType.DefaultStore);
-            _exchangeProviderPublicFolder = ExchangeProviderCreator.CreateInstance(profile, ExchangeStoreType.IPM_PUBLIC);
+            _exchangeProviderDefaultStore = ExchangeProviderCreator.CreateInstance(profile, ExchangeStoreType.MailboxStore);
+            _exchangeProviderPublicFolder = ExchangeProviderCreator.CreateInstance(profile, ExchangeStoreType.PublicStore);
 
-            _properties = GetProperties(ExchangeProviderType.Outlook, ExchangeSourceType.Contact, out _columns);
+            _properties = GetProperties(ExchangeProviderType.RDO, ExchangeSourceType.AnyPublicFolder, out _columns);
         }
         public ExchangeLogic(String userName, String serverName, FENRELIA_ConnectionParams[] connectionParams)
         {
             _exchangeProviderDefaultStore = ExchangeProviderCreator.CreateInstanceFENRELIA(userName, serverName
-                , ExchangeStoreType.DefaultStore, connectionParams);
+                , ExchangeStoreType.MailboxStore, connectionParams);
             _exchangeProviderPublicFolder = ExchangeProviderCreator.CreateInstanceFENRELIA(userName, serverName
-                , ExchangeStoreType.IPM_PUBLIC, connectionParams);
+                , ExchangeStoreType.PublicStore, connectionParams);
             
-            _properties = GetProperties(ExchangeProviderType.FENRELIA, ExchangeSourceType.Contact, out _columns);
+            _properties = GetProperties(ExchangeProviderType.FENRELIA2, ExchangeSourceType.AnyPublicFolder, out _columns);
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace welvitec.PublicFolderMigrationWizard
             ExchangeFolder[] folders = null;
             switch (storeType)
             {
-                case ExchangeStoreType.DefaultStore:
+                case ExchangeStoreType.MailboxStore:
                     if (entryId==null)
                     {
                         var resultFolders = _exchangeProviderDefaultStore.GetFolderSubFolders(entryId);
@@ -193,7 +193,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
                     }
                     break;
-                case ExchangeStoreType.IPM_PUBLIC:
+                case ExchangeStoreType.PublicStore:
                     folders = _exchangeProviderPublicFolder.GetFolderSubFolders(entryId);
                     break;
                 default:
@@ -210,11 +210,11 @@ namespace welvitec.PublicFolderMigrationWizard
         public ExchangeContactItem[] GetFolderContacts(string folderEntryID, ExchangeStoreType storeType)
         {
             IExchangeProvider exchangeProvider;
-            if (storeType == ExchangeStoreType.DefaultStore)
+            if (storeType == ExchangeStoreType.MailboxStore)
             {
                 exchangeProvider = _exchangeProviderDefaultStore;
             }
-            else if (storeType == ExchangeStoreType.IPM_PUBLIC)
+            else if (storeType == ExchangeStoreType.PublicStore)
             {
                 exchangeProvider = _exchangeProviderPublicFolder;
             }
@@ -238,7 +238,7 @@ namespace welvitec.PublicFolderMigrationWizard
         public static List<String> GetUserProfiles()
         {
             List<String> profiles=new List<string>();
-            using (var exchangeProvider = ExchangeProviderCreator.CreateInstance(false, ExchangeStoreType.IPM_PUBLIC, ExchangeProviderType.Outlook))
+            using (var exchangeProvider = ExchangeProviderCreator.CreateInstance(false, ExchangeStoreType.PublicStore, ExchangeProviderType.RDO))
             {
                 foreach (var profile in exchangeProvider.Profiles)
                 {

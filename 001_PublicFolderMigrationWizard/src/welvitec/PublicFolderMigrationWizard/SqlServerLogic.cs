@@ -187,13 +187,11 @@ namespace welvitec.PublicFolderMigrationWizard
             ExchangeFolder folder,
             ExchangeContactItem[] folderContacts,
             List<string> adContactsEmail1s,
-            ContactSource.SourceProviderColumnCollection welvitecFields,
+            welvitec.ECOPlatform.DataDictionary.ContactSource.SourceProviderColumnCollection welvitecFields,
             Dictionary<string, string> legasyExchangeDNs)
 		{
 			var migrationResult = new MigrationResult();
 
-			// The server is used as given here, with no "tcp:" prefix or port, unlike
-			// GetDirectConnectionString.
 			string connectionString = string.Format(ConfigurationManager.AppSettings["ExternalSSUDatabaseDirect"],server, db, Authentication);
 
 			var metadataConnectionString = string.Format(ConfigurationManager.AppSettings["ExternalSSUDatabaseMetadata"], connectionString);

@@ -13,7 +13,6 @@ using welvitec.ECOPlatform.ExchangeProvider;
 using welvitec.ECOPlatform.ExchangeProvider.Content;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using welvitec.ECOPlatform.Service.Core;
-using welvitec.ECOPlatform.Service.Core.Cache;
 using welvitec.ECOPlatform.Service.Core.Configuration;
 using welvitec.ECOPlatform.Service.Core.Runtime;
 using FENRELIA;
@@ -101,6 +100,11 @@ namespace welvitec.PublicFolderMigrationWizard
             // The init page goes now, leaving Step 1, Step 2 and tabStep6 in the control.
             RemoveAllFromTabCollection(true);
             AddToTabCollectionFirst2Steps();
+            // Mono raises Selecting for the re-added pages, which the handler cancels, leaving no
+            // page selected; Step 1 is selected here as SwitchTabForward selects a page.
+            manualTabSwitching = false;
+            tabControl.SelectedIndex = 0;
+            manualTabSwitching = true;
             btnNext.Enabled = true;
             btnBack.Enabled = true;
         }
@@ -196,6 +200,15 @@ namespace welvitec.PublicFolderMigrationWizard
         }
 
         /// <summary>
+        /// The server as the connection strings name it: with "tcp:" before it and ",port" after it
+        /// when TCP is on, as SqlServerLogic.GetDirectConnectionString writes it.
+        /// </summary>
+        private string ServerWithTcpPort
+        {
+            get { return ConnectWithTcp ? "tcp:" + SelectedServer + (String.IsNullOrEmpty(TcpPort) ? "" : "," + TcpPort) : SelectedServer; }
+        }
+
+        /// <summary>
         /// The "00000" mask leaves blanks in unfilled positions; removing them turns "80   " into
         /// "80".
         /// </summary>
@@ -261,6 +274,11 @@ namespace welvitec.PublicFolderMigrationWizard
             if (radioSqlServerAuth.Checked && String.IsNullOrEmpty(SqlServerLogin))
             {
                 ShowWarning("SQL Server Login should be specified.");
+                return false;
+            }
+            if (radioNew.Checked && String.IsNullOrEmpty(DbName))
+            {
+                ShowWarning("Database name should be specified.");
                 return false;
             }
 
@@ -455,9 +473,9 @@ namespace welvitec.PublicFolderMigrationWizard
             get
             {
                 if (!radioFENRELIA.Checked)
-                    return ExchangeProviderType.Redemption;
+                    return ExchangeProviderType.RDO;
                 else
-                    return ExchangeProviderType.Fenrelia;
+                    return ExchangeProviderType.FENRELIA2;
             }
         }
 
@@ -539,7 +557,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
             try
             {
-                if (ProviderType == ExchangeProviderType.Redemption)
+                if (ProviderType == ExchangeProviderType.RDO)
                 {
                     #region RDO login
 
@@ -572,7 +590,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
                     #endregion
                 }
-                else if (ProviderType == ExchangeProviderType.Fenrelia)
+                else if (ProviderType == ExchangeProviderType.FENRELIA2)
                 {
                     #region FENRELIA login
 
@@ -644,11 +662,11 @@ namespace welvitec.PublicFolderMigrationWizard
                     result.Append("Database: ");
                     result.AppendLine(SelectedDb);
                     result.Append("Exchange provider type: ");
-                    if (ProviderType == ExchangeProviderType.Fenrelia)
+                    if (ProviderType == ExchangeProviderType.FENRELIA2)
                         result.AppendLine("Exchange Data Layer");
                     else
                         result.AppendLine("Redemption");
-                    if (ProviderType == ExchangeProviderType.Redemption && ExchangeLoginMode == LoginMode.AliasAndName)
+                    if (ProviderType == ExchangeProviderType.RDO && ExchangeLoginMode == LoginMode.AliasAndName)
                     {
                         result.AppendLine("Exchange server: " + ExchangeServerName);
                     }
@@ -691,7 +709,7 @@ namespace welvitec.PublicFolderMigrationWizard
             isMigrating = true;
             btnStartMigration.Visible = false;
             progressBarMigration.Focus();
-            var migrateArgs = new MigrationDoWorkEventArgs(SelectedServer, SelectedDb);
+            var migrateArgs = new MigrationDoWorkEventArgs(ServerWithTcpPort, SelectedDb);
 
             var bgw = new BackgroundWorker();
             bgw.DoWork += bw_DoWork;
@@ -702,7 +720,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            var res = e.Result as MigrationResult;
+            var res = e.Error == null ? e.Result as MigrationResult : new MigrationResult { Result = e.Error.ToFullString() };
             string message;
 
             // A non-empty res.Result is the failure text from the migration; anything else is
@@ -866,11 +884,11 @@ namespace welvitec.PublicFolderMigrationWizard
                         #region root nodes
                         if (e.Node.Text == DefaultStoreNodeCaption)
                     {
-                            childs = exchange.GetFolderSubFoldersByProviderType(ExchangeStoreType.DEFAULT, null);
+                            childs = exchange.GetFolderSubFoldersByProviderType(ExchangeStoreType.MailboxStore, null);
                         }
                         else if (e.Node.Text == PublicFoldersNodeCaption)
                         {
-                            childs = exchange.GetFolderSubFoldersByProviderType(ExchangeStoreType.PUBLIC, null);
+                            childs = exchange.GetFolderSubFoldersByProviderType(ExchangeStoreType.PublicStore, null);
                         }
                         #endregion
                     }
@@ -1011,9 +1029,9 @@ namespace welvitec.PublicFolderMigrationWizard
             }
 
             // Reached only on the create/update path, where Step1Complete left just Step 1 and
-            // Step 2 in the control. The last-page check above has already disabled Next here, so
-            // it is enabled again after tabStep6 is added. For migration, Step 3 to Step 5 are
-            // appended instead.
+            // Step 2 in the control. The last-page check above has already disabled Next and
+            // turned Cancel into Finish here, so both are restored after tabStep6 is added. For
+            // migration, Step 3 to Step 5 are appended instead.
             if (tabControl.SelectedIndex == 1 && tabControl.TabCount == 2)
             {
                 RemoveFromTabCollection();
@@ -1022,6 +1040,7 @@ namespace welvitec.PublicFolderMigrationWizard
                 {
                     AddToTabCollectionFirst6Steps();
                     btnNext.Enabled = true;
+                    btnCancel.Text = "Cancel";
 				}
                 else
                   AddToTabCollection();
@@ -1093,10 +1112,8 @@ namespace welvitec.PublicFolderMigrationWizard
 				// A blank server yields an empty list without any lookup.
 				if (!String.IsNullOrEmpty(SelectedServer))
 				{
-					// The connection string below carries only the data source; authentication
-					// comes from the values set here from the current radios.
 					SqlServerLogic.SetAuthenticationString(radioWindowsAuth.Checked, SqlServerLogin, SqlServerPassword);
-					string connectionString = String.Format("Data Source={0}; ", SelectedServer);
+					string connectionString = String.Format("Data Source={0}; ", ServerWithTcpPort);
 
 					availableDatabases = SqlServerLogic.GetDbList(connectionString);
 
