@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
 using welvitec.ECOPlatform.ExchangeProvider.Content;
@@ -204,6 +206,35 @@ namespace Enterprise.Tests.Wizard
 
                 Assert.Equal("tabStep3", wizard.Page);
                 Assert.StartsWith("Error: Can't get available public folders from exchange server. Reason:", wizard.Dialogs.Last());
+            }
+        }
+
+        [Fact]
+        public void J4_AMigrationWorkerThatThrowsIsReportedAsFailed()
+        {
+            Run(AMigrationWorkerThatThrowsIsReportedAsFailed);
+        }
+
+        /// <summary>
+        /// Step 5 can't be reached without the data dictionary, so the migration worker's
+        /// completion is raised as the BackgroundWorker raises it after an exception.
+        /// </summary>
+        private static void AMigrationWorkerThatThrowsIsReportedAsFailed()
+        {
+            using (var wizard = new Wizard())
+            {
+                const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+                FieldInfo isMigrating = typeof(WizardForm).GetField("isMigrating", Private);
+                isMigrating.SetValue(wizard.Form, true);
+
+                typeof(WizardForm).GetMethod("bw_RunWorkerCompleted", Private)
+                    .Invoke(wizard.Form, new object[] { null, new RunWorkerCompletedEventArgs(null, new InvalidOperationException("folder gone"), false) });
+                wizard.Pump(() => wizard.Dialogs.Length > 0, 10, "dialog");
+
+                Assert.Equal("Migration failed.", ((Label)typeof(WizardForm).GetField("lblResult", Private).GetValue(wizard.Form)).Text);
+                Assert.False((bool)isMigrating.GetValue(wizard.Form));
+                Assert.StartsWith("Error: Public folder migration failed. Reason:", wizard.Dialogs.Single());
+                Assert.Contains("folder gone", wizard.Dialogs.Single());
             }
         }
 

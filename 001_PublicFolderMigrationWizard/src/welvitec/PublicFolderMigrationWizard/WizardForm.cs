@@ -723,9 +723,9 @@ namespace welvitec.PublicFolderMigrationWizard
             var res = e.Error == null ? e.Result as MigrationResult : new MigrationResult { Result = e.Error.ToFullString() };
             string message;
 
-            // A non-empty res.Result is the failure text from the migration; anything else is
-            // reported as success.
-            if (e.Error == null && res != null && !String.IsNullOrEmpty(res.Result))
+            // A non-empty res.Result is the failure text from the migration or the worker's
+            // exception; anything else is reported as success.
+            if (res != null && !String.IsNullOrEmpty(res.Result))
             {
                 ShowError("Public folder migration failed. Reason: " + Environment.NewLine + res.Result);
                 message = "Migration failed.";
