@@ -1,9 +1,13 @@
 // Replacement of ADO (see README, "Replacements and stand-ins"): a recordset opened from an
-// ADO persisted XML file (Provider=MSPersist), and the adapter that copies it into a DataSet.
+// ADO persisted XML file (Provider=MSPersist) or from a CSV file through a Jet text connection,
+// and the adapter that copies it into a DataSet.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace ADODB
@@ -41,7 +45,10 @@ namespace ADODB
         {
             string connection = Convert.ToString(ActiveConnection, CultureInfo.InvariantCulture);
             if (connection.IndexOf("MSPersist", StringComparison.OrdinalIgnoreCase) < 0)
-                throw new NotSupportedException("Only Provider=MSPersist is supported: " + connection);
+            {
+                Table = OpenText(Convert.ToString(Source, CultureInfo.InvariantCulture), connection);
+                return;
+            }
 
             XmlDocument doc = new XmlDocument();
             doc.Load(Convert.ToString(Source, CultureInfo.InvariantCulture));
@@ -81,6 +88,63 @@ namespace ADODB
                 table.Rows.Add(dataRow);
             }
             Table = table;
+        }
+
+        /// <summary>
+        /// A Jet text connection ("Data Source=folder; Extended Properties="text;HDR=YES;"") with
+        /// "select * from [file]": the file read as CSV, the first line naming the columns, all
+        /// columns strings, empty fields DBNull.
+        /// </summary>
+        private static DataTable OpenText(string sql, string connection)
+        {
+            Match folder = Regex.Match(connection, @"Data Source=([^;]*);", RegexOptions.IgnoreCase);
+            Match file = Regex.Match(sql, @"^\s*select \* from \[((?:[^\]]|\]\])*)\]\s*$", RegexOptions.IgnoreCase);
+            if (connection.IndexOf("text;", StringComparison.OrdinalIgnoreCase) < 0 || !folder.Success || !file.Success)
+                throw new NotSupportedException("Only Provider=MSPersist and Jet text files are supported: " + connection);
+            string text = File.ReadAllText(Path.Combine(folder.Groups[1].Value.Trim(), file.Groups[1].Value.Replace("]]", "]")));
+
+            List<List<string>> lines = new List<List<string>>();
+            List<string> line = null;
+            StringBuilder field = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i <= text.Length; i++)
+            {
+                char c = i < text.Length ? text[i] : '\n';
+                if (quoted && c == '"' && i + 1 < text.Length && text[i + 1] == '"')
+                    field.Append(text[++i]);
+                else if (c == '"')
+                    quoted = !quoted;
+                else if (quoted || (c != ',' && c != '\n' && c != '\r'))
+                    field.Append(c);
+                else if (c == '\r')
+                    continue;
+                else
+                {
+                    (line = line ?? new List<string>()).Add(field.ToString());
+                    field.Clear();
+                    if (c == '\n')
+                    {
+                        if (line.Count > 1 || line[0].Length > 0)
+                            lines.Add(line);
+                        line = null;
+                    }
+                }
+            }
+
+            DataTable table = new DataTable();
+            if (lines.Count == 0)
+                return table;
+            foreach (string name in lines[0])
+                table.Columns.Add(name, typeof(string));
+            for (int i = 1; i < lines.Count; i++)
+            {
+                DataRow row = table.NewRow();
+                for (int j = 0; j < table.Columns.Count && j < lines[i].Count; j++)
+                    if (lines[i][j].Length > 0)
+                        row[j] = lines[i][j];
+                table.Rows.Add(row);
+            }
+            return table;
         }
     }
 

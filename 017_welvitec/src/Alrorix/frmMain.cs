@@ -1032,7 +1032,7 @@ namespace Alrorix
 		private void ReadXmlFiles()
 		{
 			ds= new DataSet("Recordset");
-			OleDbDataAdapter dataAdapter = new OleDbDataAdapter();
+			ADODB.RecordsetAdapter dataAdapter = new ADODB.RecordsetAdapter();
 			ADODB.Recordset ADORec= new ADODB.Recordset();
 
 			ADORec.Open(Path + @"\ListMCL.xml", "Provider=MSPersist;", ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockReadOnly, 0);
@@ -1091,12 +1091,12 @@ namespace Alrorix
 					if (idd == originalID)
 					{
 						isOriginalCategory = true;
-						break;
 					}
 					DataRow[] drs1 = ds.Tables["ListMCL"].Select(@"MCLID='" + idd.ToString() + @"'");
 					if ((drs1 == null) || (drs1.Length != 1))
 					{
 						System.Windows.Forms.MessageBox.Show(this, @"drs.Length != 1: " + drs1.Length.ToString() + @" MCLID='" + idd.ToString() + @"'", "TBL manager");
+						continue;
 					}
 					if (allcats.Length > 0)
 						allcats += @",";
@@ -1294,7 +1294,7 @@ namespace Alrorix
 						string newText = Util.ParsePhoneNumber.Parse(
 							_DS_DIAL_CODE, _IsAmericaPhoneNumbers, country,
 							(short)_DefaultCountryCode, uRLfield, out iCtyCode,
-							out sSubscriberNumber, out sOptionalInfo);
+							out sOptionalInfo, out sSubscriberNumber);
 
 
 						// A country code of zero or less leaves the original text in the field and

@@ -169,7 +169,7 @@ namespace Alrorix
 
 				string fieldname = node.Text;
 
-				if (fieldname == "firstName" || fieldname == "lastName")
+				if (fieldname == "First Name" || fieldname == "Last Name")
 				{
 					MessageBox.Show(this, fieldname + " is mandatory.", "TBL manager");
 					return;

@@ -7,7 +7,6 @@ namespace welvitec
 	using System.Xml;
 	using System.IO;
     using System.Collections; // using for arraylist
-    using AlrorixImportRemoting;
 
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [GuidAttribute("DB8008D0-1D9B-4432-BD2A-458A09C41FB1")]
@@ -36,7 +35,7 @@ namespace welvitec
 				}
 
 				welvitec.Logging.Logger.SetLogParams(res_tlb.LogName);
-				welvitec.Logging.Logger.WriteText("Start createTBL", welvitec.Logging.Logger.InfoImportance.Information);
+				welvitec.Logging.Logger.WriteText("Start createTBL", welvitec.Logging.Logger.InfoImportance.Medium);
 
                 if (!ExistXmlFiles(res_tlb.XmlFolderName))
                     return null;
@@ -109,7 +108,7 @@ namespace welvitec
 				}
 
 				welvitec.Logging.Logger.SetLogParams(tbl.LogName);
-				welvitec.Logging.Logger.WriteText("Start modifyTBL", welvitec.Logging.Logger.InfoImportance.Information);
+				welvitec.Logging.Logger.WriteText("Start modifyTBL", welvitec.Logging.Logger.InfoImportance.Medium);
 
 				if (!ExistXmlFiles(tbl.XmlFolderName))
 					return null;
@@ -149,7 +148,7 @@ namespace welvitec
             if (!File.Exists(namefile))
             {
                 string message = string.Format("Cannot find file '{0}'. Please generate it by IAgent.", namefile);
-                welvitec.Logging.Logger.WriteText(message, welvitec.Logging.Logger.InfoImportance.Information);
+                welvitec.Logging.Logger.WriteText(message, welvitec.Logging.Logger.InfoImportance.Medium);
 
                 System.Windows.Forms.MessageBox.Show(message, "TBL manager");
                 return false;

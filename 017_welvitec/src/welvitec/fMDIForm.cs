@@ -36,6 +36,7 @@ namespace welvitec
     private PictureBox pbSplitter4;
 
     private static Mutex mutex = null;
+    private static bool mutexOwned = false;
 
     // isFirst - флаг первой установки видимости внутренних форм
     private bool isFirst = true;
@@ -1048,6 +1049,7 @@ namespace welvitec
       // The static field keeps the owned mutex alive until FinishMutex. b is false when another
       // process already holds a mutex with this name.
       mutex = new Mutex(true, "AlrorixMutex", out b);
+      mutexOwned = b;
       if(!b)
       return false;
       else
@@ -1056,7 +1058,10 @@ namespace welvitec
 
     public static void FinishMutex()
     {
-      // Must follow isFirstInstance, since mutex is null until then.
+      // Must follow isFirstInstance, since mutex is null until then. Mono keeps a named mutex
+      // that is closed while owned, so the owner releases it first.
+      if (mutexOwned)
+        mutex.ReleaseMutex();
       mutex.Close();
       mutex = null;
       GC.Collect();

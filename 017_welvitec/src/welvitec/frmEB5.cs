@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using Infragistics.Win.UltraWinGrid;
-using TelephoneBroadcastListManager;
 using welvitec.Logging;
 using welvitec.Utils;
 using AgentEmailStorage;
@@ -63,12 +62,9 @@ public class frmEB5:Form {
 			// The file name is a bracket-quoted table name, so ']' is doubled.
 			string sql = @"select * from [" + 
 				System.IO.Path.GetFileName(ofdCSV.FileName).Replace("]", "]]") + "]";
-			OleDbConnection objConn = new OleDbConnection(connectionString);
-			OleDbCommand objCmd = new OleDbCommand(sql, objConn);
-			objConn.Open();
-			OleDbDataAdapter objAdapter = new OleDbDataAdapter(objCmd);
-			objAdapter.Fill(ds);
-			objConn.Close();
+			ADODB.Recordset recordset = new ADODB.Recordset();
+			recordset.Open(sql, connectionString, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockReadOnly, 0);
+			new ADODB.RecordsetAdapter().Fill(ds, recordset, "Table");
 		} catch (Exception ex) {
 			welvitec.Logging.Logger.WriteException(ex, "Load CSV file");
 			MessageBox.Show(this, "File you're trying to open has invalid format", "TBL manager");
@@ -124,7 +120,7 @@ public class frmEB5:Form {
 		//удаляем записи не имеющие external id или имеющие group Eng
 		for(int i=0; i<dtExcel.Rows.Count;i++) {
 			if (dtExcel.Rows[i]["External Id"] is DBNull 
-				|| (string)dtExcel.Rows[i]["Member Of Group"] =="English (US)") {
+				|| Convert.ToString(dtExcel.Rows[i]["Member Of Group"]) =="English (US)") {
 				dtExcel.Rows.Remove(dtExcel.Rows[i]);
 				i--;
 				continue;
@@ -143,7 +139,7 @@ public class frmEB5:Form {
 					break;
 			}
 			if (j<i) {
-				dtExcel.Rows[j]["Member Of Group"]= (string)dtExcel.Rows[j]["Member Of Group"] + "," + (string)dtExcel.Rows[i]["Member Of Group"];
+				dtExcel.Rows[j]["Member Of Group"]= Convert.ToString(dtExcel.Rows[j]["Member Of Group"]) + "," + Convert.ToString(dtExcel.Rows[i]["Member Of Group"]);
 				dtExcel.Rows.RemoveAt(i--);
 			}
 		}
@@ -237,7 +233,7 @@ public class frmEB5:Form {
 			if (row_select.Length>0) {
 				row_select[0]["IA Groups"] = arGroups;
 				row_select[0]["Future Groups"] = arGroups;
-				if (!CompareGroup((string)row_select[0]["Member Of Group"], arGroups)) {
+				if (!CompareGroup(Convert.ToString(row_select[0]["Member Of Group"]), arGroups)) {
 					row_select[0]["Bad Groups"]= true;
 					if (Is_Found)
 						are_Bad_Groups=true;

@@ -1,0 +1,10 @@
+namespace welvitec
+{
+	/// <summary>
+	/// Told by the mapping editor (Alrorix.frmMain) that it has closed.
+	/// </summary>
+	public interface IWaitForCloseForm
+	{
+		void FormIsClosed();
+	}
+}
