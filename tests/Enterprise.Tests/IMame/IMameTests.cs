@@ -59,7 +59,13 @@ namespace Enterprise.Tests.IMame
 
         public void Remove(string icon) => File.Delete(Path.Combine(Data, "icons", icon + ".png"));
 
-        public void Dispose() => Directory.Delete(work, true);
+        public void Dispose()
+        {
+            // The site's domain goes first: deleting its files under a live domain makes ASP.NET
+            // unload it on a thread of its own, and an abort there ends the test process.
+            AppDomain.Unload(Host.Domain);
+            Directory.Delete(work, true);
+        }
     }
 
     public class IMameTests : IClassFixture<Site>

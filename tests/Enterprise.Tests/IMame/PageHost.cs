@@ -50,6 +50,8 @@ namespace Enterprise.Tests.IMame
 
         public void EndApplication() => new global::iMAME.Global().Application_End(this, EventArgs.Empty);
 
+        public AppDomain Domain => AppDomain.CurrentDomain;
+
         public override object InitializeLifetimeService() => null;
 
         private static HttpApplicationState State() => new global::iMAME.Global().Application;

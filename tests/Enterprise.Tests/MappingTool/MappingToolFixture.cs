@@ -42,6 +42,8 @@ namespace Enterprise.Tests.MappingTool
 
         protected MappingToolFixture()
         {
+            // Mono's file dialog opens on the desktop folder and refuses to work when it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             Service = AlrorixService.Connect();
             Alrorix = new AlrorixServer { Port = AlrorixPort, Login = "L", Password = "P", OrgName = "O", FieldsFile = Path.Combine(Reference, "AlroRixFields.txt") };
             Alrorix.Start();

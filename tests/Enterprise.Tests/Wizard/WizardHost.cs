@@ -83,7 +83,8 @@ namespace Enterprise.Tests.Wizard
         public void Dispose()
         {
             Domain.DoCallBack(CloseStore);
-            AppDomain.Unload(Domain);
+            // The domain stays loaded: Mono's WinForms in it set the process's X error handler, and
+            // an X error after an unload would call into the unloaded domain.
             Directory.Delete(_root, true);
         }
     }
