@@ -13,6 +13,11 @@ using welvitec.ECOPlatform.ExchangeProvider;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
+// The collections share process-wide state (trace listeners, the stand-in's mailbox folder, the
+// singletons); under Mono a run in parallel with the AppDomain tests sometimes left the storage's
+// BES cache uninitialized and T05 waiting for good. One collection at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Enterprise.Tests.DataDictionary
 {
     /// <summary>
