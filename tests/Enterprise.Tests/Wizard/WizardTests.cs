@@ -45,7 +45,10 @@ namespace Enterprise.Tests.Wizard
                 Assert.Equal(new[] { "tabStep1", "tabStep2", "tabStep6" }, wizard.Pages);
                 Assert.Equal("tabStep1", wizard.Page);
                 Assert.True(wizard.Find<Button>("btnNext").Enabled);
+                Assert.False(wizard.Find<Button>("btnBack").Enabled);
                 Assert.NotEmpty(wizard.Trace.Containing("Logged into [localhost] Exchange server for [agent] user"));
+                wizard.ToStep2("radioB_Create");
+                Assert.True(wizard.Find<Button>("btnBack").Enabled);
 
                 wizard.Form.Close();
 

@@ -79,7 +79,7 @@ namespace welvitec.PublicFolderMigrationWizard
             // name. Adds walk this list, so pages always appear in designer order.
             _tabPages = new List<TabPage>(tabControl.TabPages.ToArray<TabPage>());
             // false keeps tabInit as the only page while runtime initialization runs in the
-            // background. Next and Back stay disabled until it completes.
+            // background. Next stays disabled until it completes, Back until Step 2.
             RemoveAllFromTabCollection(false);
             var bgw = new BackgroundWorker();
             bgw.RunWorkerCompleted += b_RunWorkerCompleted;
@@ -106,7 +106,6 @@ namespace welvitec.PublicFolderMigrationWizard
             tabControl.SelectedIndex = 0;
             manualTabSwitching = true;
             btnNext.Enabled = true;
-            btnBack.Enabled = true;
         }
 
 
