@@ -243,6 +243,7 @@ namespace welvitec.PublicFolderMigrationWizard
                                     ref migrationResult);
 
                                 dbContext.AddTotContacts(dbContact);
+                                dbContext.SaveChanges();
 
                                 tContactsInGroup relation = new tContactsInGroup();
                                 relation.contactId = dbContact.id;
@@ -295,6 +296,7 @@ namespace welvitec.PublicFolderMigrationWizard
                                 ref migrationResult);
 
                             dbContext.AddTotContacts(dbContact);
+                            dbContext.SaveChanges();
 
                             tContactsInGroup relation = new tContactsInGroup();
                             relation.contactId = dbContact.id;
@@ -343,6 +345,7 @@ namespace welvitec.PublicFolderMigrationWizard
                                     keywordGroup.originalPath = "Category\\" + keyword;
                                     keywordGroup.owner = "Category";
                                     dbContext.AddTotGroups(keywordGroup);
+                                    dbContext.SaveChanges();
 
                                     Tracer.TraceMessage(keyword + " group was added from Categories", EntryType.Information);
                                 }
