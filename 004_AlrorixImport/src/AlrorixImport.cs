@@ -247,11 +247,11 @@ namespace AlrorixImport
                     file_content = PushValues(mapping, file_content, dr, member_id, gr_names, ia_country);
                 }
 
-                System.IO.File.WriteAllText("c:\\export2.csv", file_content);
+                Logger.WriteText(file_content, Logger.InfoImportance.Debug);
 
                 UploadFileBean[] fileArr = new UploadFileBean[1];
                 fileArr[0] = new UploadFileBean();
-                fileArr[0].file = Encoding.ASCII.GetBytes(file_content);
+                fileArr[0].file = Encoding.UTF8.GetBytes(file_content);
                 fileArr[0].batchId = "11212";
                 fileArr[0].fileName = "11212.csv";
 
@@ -311,6 +311,8 @@ namespace AlrorixImport
             }
             catch (Exception ex)
             {
+                errors += ex.Message + "\r\n";
+                ce++;
                 Logger.WriteException(ex, "remoting_fixEBData method");
             }
         }
@@ -318,19 +320,31 @@ namespace AlrorixImport
         {
             int export_ind = StartNewTask();
 
-            start_mapping_file = mapping_file;
-            start_export_ind   = export_ind;
-            thread = new Thread(new ThreadStart(remoting_deleteMember_inner));
-            thread.Start();
+            lock (start_lock)
+            {
+                start_mapping_file = mapping_file;
+                start_export_ind   = export_ind;
+                start_taken = false;
+                thread = new Thread(new ThreadStart(remoting_deleteMember_inner));
+                thread.Start();
+                while (!start_taken) Monitor.Wait(start_lock);
+            }
 
             return export_ind;
         }
         private void remoting_deleteMember_inner()
         {
+            int export_ind = -1;
             try
             {
-                string mapping_file = start_mapping_file;
-                int export_ind = start_export_ind;
+                string mapping_file;
+                lock (start_lock)
+                {
+                    mapping_file = start_mapping_file;
+                    export_ind = start_export_ind;
+                    start_taken = true;
+                    Monitor.PulseAll(start_lock);
+                }
 
                 if (!ifExist(mapping_file))
                 {
@@ -401,11 +415,12 @@ namespace AlrorixImport
                     j++;
                     cur++;
 
-                    // update progress
+                    // update progress; the last member counts once it is sent, so the errors come first
                     if (export_ind >= 0)
                         lock (export_cur)
                         {
-                            export_cur[export_ind] = cur;
+                            if (cur < total)
+                                export_cur[export_ind] = cur;
                             export_max[export_ind] = total;
 
                             if (export_stop[export_ind])
@@ -426,9 +441,16 @@ namespace AlrorixImport
                 }
                 if (!canceled && j > 0) // save the rest of members
                     DoDelete(WS, au, file_content, ref errors, ref ce, ref cok, mapping_file, tbl_name, original_name);
+                if (ce > 0 || !String.IsNullOrEmpty(errors))
+                    SetError(export_ind, String.Format("Errors={0} Succeeded={1}\r\n{2}", ce, cok, errors), Logger.InfoImportance.Debug);
+                if (export_ind >= 0)
+                    lock (export_cur)
+                        export_cur[export_ind] = cur;
             }
             catch (Exception ex)
             {
+                if (export_ind >= 0)
+                    SetError(export_ind, ex.Message, Logger.InfoImportance.Debug);
                 Logger.WriteException(ex, "remoting_runExport_inner method");
             }
         }
@@ -441,7 +463,7 @@ namespace AlrorixImport
 
             fileArr = new UploadFileBean[1];
             fileArr[0] = new UploadFileBean();
-            fileArr[0].file = Encoding.ASCII.GetBytes(file_content);
+            fileArr[0].file = Encoding.UTF8.GetBytes(file_content);
             fileArr[0].batchId = "11212";
             fileArr[0].fileName = "11212.csv";
 
@@ -697,11 +719,11 @@ namespace AlrorixImport
                     file_content = PushValues(mapping, file_content, dr, member_id, gr_names, ia_country);
                 }
 
-                System.IO.File.WriteAllText("c:\\export.csv", file_content);
+                Logger.WriteText(file_content, Logger.InfoImportance.Debug);
 
                 UploadFileBean[] fileArr = new UploadFileBean[1];
                 fileArr[0] = new UploadFileBean();
-                fileArr[0].file = Encoding.ASCII.GetBytes(file_content);
+                fileArr[0].file = Encoding.UTF8.GetBytes(file_content);
                 fileArr[0].batchId = "11212";
                 fileArr[0].fileName = "11212.csv";
 
@@ -760,6 +782,8 @@ namespace AlrorixImport
             }
             catch (Exception ex)
             {
+                errors += ex.Message + "\r\n";
+                ce++;
                 Logger.WriteException(ex, "remoting_loadEBData method");
             }
         }
@@ -822,7 +846,7 @@ namespace AlrorixImport
 
                 UploadFileBean[] fileArr = new UploadFileBean[1];
                 fileArr[0] = new UploadFileBean();
-                fileArr[0].file = Encoding.ASCII.GetBytes(file_content);
+                fileArr[0].file = Encoding.UTF8.GetBytes(file_content);
                 fileArr[0].batchId = "11212";
                 fileArr[0].fileName = "11212.csv";
 
@@ -936,7 +960,7 @@ namespace AlrorixImport
                 }
 
                 // separate the value with a comma
-                file_content += "," + val;
+                file_content += "," + CsvField(val);
             }
             // push the groups memebership
             file_content += "," + gr_names;
@@ -945,6 +969,13 @@ namespace AlrorixImport
             file_content += ",END\r\n";
 
             return file_content;
+        }
+
+        private static string CsvField(string val)
+        {
+            if (val == null || val.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0)
+                return val;
+            return "\"" + val.Replace("\"", "\"\"") + "\"";
         }
 
         private int tasks_IndexOf(string id)
@@ -1116,6 +1147,7 @@ namespace AlrorixImport
                 start = start.AddDays(1);
             }
 
+            tasks[i].next = DateTime.MaxValue;
             Logger.WriteText(String.Format("Cannot start timer for file TBL='{1}' (id='{0}')", tasks[i].id, tbl), Logger.InfoImportance.Debug);
         }
 
@@ -1123,10 +1155,15 @@ namespace AlrorixImport
         {         
             int export_ind = StartNewTask();
 
-            start_mapping_file = mapping_file;
-            start_export_ind = export_ind;
-            thread = new Thread(new ThreadStart(remoting_runExport_inner));
-            thread.Start();
+            lock (start_lock)
+            {
+                start_mapping_file = mapping_file;
+                start_export_ind = export_ind;
+                start_taken = false;
+                thread = new Thread(new ThreadStart(remoting_runExport_inner));
+                thread.Start();
+                while (!start_taken) Monitor.Wait(start_lock);
+            }
 
             return export_ind;
         }
@@ -1243,9 +1280,19 @@ namespace AlrorixImport
         private string start_mapping_file = null;
         private int start_export_ind = -1;
         private Thread thread = null;
+        private readonly object start_lock = new object();
+        private bool start_taken = false;
         private void remoting_runExport_inner()
         {
-            string mapping_file = start_mapping_file;
+            string mapping_file;
+            int export_ind;
+            lock (start_lock)
+            {
+                mapping_file = start_mapping_file;
+                export_ind = start_export_ind;
+                start_taken = true;
+                Monitor.PulseAll(start_lock);
+            }
 
             string errors = "";
             int cok = 0;
@@ -1254,6 +1301,17 @@ namespace AlrorixImport
             int ced = 0;
 
             remoting_loadEBData(mapping_file, out ce, out cok, out ced, out cokd, out errors); 
+
+            if (export_ind >= 0)
+            {
+                lock (export_cur)
+                {
+                    export_cur[export_ind] = cok + ce;
+                    export_max[export_ind] = cok + ce;
+                }
+                if (!String.IsNullOrEmpty(errors))
+                    SetError(export_ind, errors, Logger.InfoImportance.Debug);
+            }
         }
 
         private DateTime dtLastStart = DateTime.Today;

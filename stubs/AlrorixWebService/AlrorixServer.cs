@@ -107,7 +107,7 @@ namespace AlrorixWebService
             if (context.Request.HttpMethod == "GET")
             {
                 context.Response.ContentType = "text/csv";
-                body = Encoding.ASCII.GetBytes(Export());
+                body = Encoding.UTF8.GetBytes(Export());
             }
             else
             {
@@ -167,7 +167,7 @@ namespace AlrorixWebService
                 foreach (XmlNode file in upload.SelectNodes("a:uploadFileBeans", ns))
                 {
                     XmlNode data = file.SelectSingleNode("a:file", ns);
-                    string csv = Encoding.ASCII.GetString(Convert.FromBase64String(data == null ? "" : data.InnerText));
+                    string csv = Encoding.UTF8.GetString(Convert.FromBase64String(data == null ? "" : data.InnerText));
                     w.WriteStartElement("responseArr", Ns);
                     w.WriteElementString("status", Ns, "SUCCESS");
                     w.WriteElementString("statusMessage", Ns, "");
@@ -194,13 +194,12 @@ namespace AlrorixWebService
 
         private void Rows(string csv, XmlWriter w)
         {
-            string[] lines = csv.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToArray();
-            if (lines.Length == 0)
+            List<string[]> lines = Split(csv);
+            if (lines.Count == 0)
                 return;
-            string[] header = Split(lines[0]);
-            foreach (string line in lines.Skip(1))
+            string[] header = lines[0];
+            foreach (string[] values in lines.Skip(1))
             {
-                string[] values = Split(line);
                 Dictionary<string, string> fields = new Dictionary<string, string>();
                 List<string> groups = new List<string>();
                 string action = "";
@@ -284,9 +283,35 @@ namespace AlrorixWebService
             return string.Join(",", values.Select(v => "\"" + v.Replace("\"", "\"\"") + "\"")) + "\r\n";
         }
 
-        private static string[] Split(string line)
+        /// <summary>The rows of a CSV file; a quoted value may hold commas, line breaks and doubled quotes.</summary>
+        private static List<string[]> Split(string csv)
         {
-            return line.Split(',').Select(v => v.Length >= 2 && v[0] == '"' && v[v.Length - 1] == '"' ? v.Substring(1, v.Length - 2) : v).ToArray();
+            List<string[]> rows = new List<string[]>();
+            List<string> values = new List<string>();
+            StringBuilder value = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i <= csv.Length; i++)
+            {
+                char c = i < csv.Length ? csv[i] : '\n';
+                if (quoted && c == '"' && i + 1 < csv.Length && csv[i + 1] == '"')
+                    value.Append(csv[++i]);
+                else if (c == '"')
+                    quoted = !quoted;
+                else if (quoted || (c != ',' && c != '\r' && c != '\n'))
+                    value.Append(c);
+                else if (c != '\r')
+                {
+                    values.Add(value.ToString());
+                    value.Clear();
+                    if (c == '\n')
+                    {
+                        if (values.Count > 1 || values[0].Length > 0)
+                            rows.Add(values.ToArray());
+                        values.Clear();
+                    }
+                }
+            }
+            return rows;
         }
 
         private static string Value(Dictionary<string, string> fields, string name)

@@ -59,8 +59,6 @@ namespace Enterprise.Tests.AlrorixImport
             Directory.CreateDirectory(Path.Combine(AgentFolder, "Reference"));
             foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reference")))
                 File.Copy(file, Path.Combine(AgentFolder, "Reference", Path.GetFileName(file)));
-            // c:\export.csv and c:\export2.csv land in <working dir>/c: under MONO_IOMAP=all.
-            Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "c:"));
             ExchangeStore exchange = new ExchangeStore();
             ExchangeDir = exchange.Dir;
             // The test runner unloads the tests' AppDomain before the process exits.

@@ -20,11 +20,13 @@ namespace Enterprise.Tests.AlrorixImport
     {
         private const string Anna = "anna.berg@example.test", Bob = "bob.stone@example.test", Dora = "5550100123", Fay = "2002";
         private readonly Remote _client;
-        private readonly AlrorixServer _alrorix = new AlrorixServer { Port = AlrorixService.Port, Login = "L", Password = "P", OrgName = "O" };
+        private readonly StringWriter _rows = new StringWriter();
+        private readonly AlrorixServer _alrorix;
 
         public ServiceTests()
         {
             _client = AlrorixService.Connect();
+            _alrorix = new AlrorixServer { Port = AlrorixService.Port, Login = "L", Password = "P", OrgName = "O", Log = _rows };
             _alrorix.Start();
         }
 
@@ -34,9 +36,10 @@ namespace Enterprise.Tests.AlrorixImport
             AlrorixService.Release();
         }
 
-        private static string[] ExportRows(string file)
+        /// <summary>Action and External Id of each row the stand-in took, in order.</summary>
+        private string[] ExportRows()
         {
-            return File.ReadAllLines(Path.Combine(Environment.CurrentDirectory, "c:", file)).Skip(1).Select(l => l.Substring(0, l.IndexOf(',', 2))).ToArray();
+            return _rows.ToString().Split('\n').Where(l => l.Length > 2 && l[1] == ' ').Select(l => l.Substring(0, l.LastIndexOf(':')).Replace(' ', ',')).ToArray();
         }
 
         private int[] LoadEBData(string tbl, out string errors)
@@ -79,7 +82,7 @@ namespace Enterprise.Tests.AlrorixImport
             Assert.Equal("Fox", members[Dora].Field("Last Name"));
             Assert.Equal(new[] { "Sales", "Support" }, members[Bob].Groups);
             Assert.Equal(new[] { "Sales" }, members[Fay].Groups);
-            Assert.Equal(new[] { "B," + Anna, "C," + Anna, "B," + Bob, "C," + Bob, "B," + Dora, "C," + Dora, "B," + Fay, "C," + Fay }, ExportRows("export.csv"));
+            Assert.Equal(new[] { "B," + Anna, "C," + Anna, "B," + Bob, "C," + Bob, "B," + Dora, "C," + Dora, "B," + Fay, "C," + Fay }, ExportRows());
             Assert.Contains("Finish LoadEBData to Alrorix for file TBL='Sales list' MCL='Sales' Total records=4 Errors=0", AlrorixService.Log);
         }
 
@@ -90,6 +93,31 @@ namespace Enterprise.Tests.AlrorixImport
             Assert.Equal(new[] { 1, 0, 0, 0 }, LoadEBData("wrong", out string errors));
             Assert.Contains("status=FAILURE message=Invalid login", errors);
             Assert.Empty(_alrorix.Members);
+        }
+
+        [Fact]
+        public void S2_AnUnreachableAlrorixIsCountedAsAnError()
+        {
+            _alrorix.Stop();
+            Assert.Equal(new[] { 1, 0, 0, 0 }, LoadEBData("sales", out string errors));
+            Assert.NotEqual("", errors);
+        }
+
+        [Fact]
+        public void S2_ValuesWithACommaOrAnAccentReachAlrorixWhole()
+        {
+            string source = Path.Combine(AlrorixService.AgentFolder, "Reference", "SourceMCL.xml");
+            string shipped = File.ReadAllText(source);
+            File.WriteAllText(source, shipped.Replace("FirstName='Dora' LastName='Fox'", "FirstName='D\u00f3ra' LastName='Fox, Jr.'"));
+            try
+            {
+                LoadEBData("sales", out string errors);
+                Assert.Equal(new[] { "D\u00f3ra", "Fox, Jr.", "5550100123" }, new[] { "First Name", "Last Name", "Mobile Phone" }.Select(_alrorix.Members[Dora].Field));
+            }
+            finally
+            {
+                File.WriteAllText(source, shipped);
+            }
         }
 
         [Fact]
@@ -145,7 +173,7 @@ namespace Enterprise.Tests.AlrorixImport
             _client.AddExport("days");
             try
             {
-                Assert.Equal(DateTime.MinValue, AlrorixService.NextRun("days"));
+                Assert.Equal(DateTime.MaxValue, AlrorixService.NextRun("days"));
                 // Tomorrow's day; today's day once today's time has passed.
                 foreach (int ahead in new[] { 1, 7 })
                 {
@@ -172,7 +200,7 @@ namespace Enterprise.Tests.AlrorixImport
             Assert.Equal(new[] { 0, 1, 0, 1 }, new[] { ce, cok, ced, cokd });
             Assert.Equal(new[] { "Support" }, _alrorix.Members[Bob].Groups);
             Assert.Equal("5550100199", _alrorix.Members[Bob].Field("Mobile Phone"));
-            Assert.Equal(new[] { "D," + Bob, "A," + Bob }, ExportRows("export2.csv"));
+            Assert.Equal(new[] { "D," + Bob, "A," + Bob }, ExportRows().Skip(8));
         }
 
         [Fact]
@@ -184,6 +212,15 @@ namespace Enterprise.Tests.AlrorixImport
             AlrorixService.Wait(() => { _client.GetProgress(index, false, out cur, out max, out errors); return max > 0 && cur == max; }, "the progress to reach its max");
             Assert.Equal(5, max);
             AlrorixService.Wait(() => _alrorix.Members.Count == 0, "the members to go");
+        }
+
+        [Fact]
+        public void S7_AnUnreachableAlrorixEndsTheDeletionWithAnError()
+        {
+            _alrorix.Stop();
+            int index = _client.DeleteMembers("sales");
+            string error = "";
+            AlrorixService.Wait(() => { _client.GetProgress(index, false, out int cur, out int max, out error); return error != ""; }, "the error");
         }
 
         [Fact]
