@@ -363,7 +363,8 @@ namespace iMAME
 		{
 			Hashtable objTable = null;
 			try {
-				objTable = Hashtable.Synchronized((Hashtable)Application[TableName]);
+				Hashtable objStored = (Hashtable)Application[TableName];
+				objTable = (objStored != null && objStored.IsSynchronized) ? objStored : Hashtable.Synchronized(objStored);
 			} catch (System.Exception ex) {
 				Trace.Warn("GetTableFromCache error for " + TableName + ":" + ex.ToString());
 			}
