@@ -94,9 +94,15 @@ namespace welvitec.Core.Common
                                 break;
                             }
 
-                            // A value containing '=' splits into more than two parts and makes the
-                            // whole read throw.
-                            var split = text.Split('=');
+                            // Comment lines are skipped; a value may itself contain '=', so only the
+                            // first '=' separates key and value.
+                            if (text.TrimStart().StartsWith(";"))
+                            {
+                                text = reader.ReadLine();
+                                continue;
+                            }
+
+                            var split = text.Split(new[] { '=' }, 2);
                             if (split.Length == 2)
                             {
                                 values.Add(new KeyValuePair<string, string>(split[0], split[1]));
