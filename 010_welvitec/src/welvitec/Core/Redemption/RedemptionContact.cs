@@ -248,9 +248,9 @@ namespace welvitec.Core.Redemption
             try
             {
                 // Instantiate Contact object from RDOItems
-                this._rdoObject = rdoItems[contactIndex] as IRDOContactItem;
-                // With a null item from the "as" above, SubjectSafe fails internally and logs the
-                // error marker instead of a subject.
+                this._rdoObject = (IRDOContactItem)rdoItems[contactIndex];
+                // An item that is not a contact fails the cast above and is handled by the catch
+                // blocks below.
                 Core.Diagnostics.Tracer.TraceMessage("#" + contactIndex.ToString() + " [" + this.SubjectSafe + "] RDOContactItem was instantiated", Core.Diagnostics.EntryType.Trivial);
             }
             catch (System.Threading.ThreadAbortException)
