@@ -102,8 +102,7 @@ namespace welvitec.Core.Redemption
 		#region DisposeContent
 
 		/// <summary>
-		/// Only the folder cache and default folders are released; cached mails and contacts are
-		/// left to the collector.
+		/// Releases the folder, mail and contact caches and the default folders.
 		/// </summary>
 		public override void DisposeContent( bool disposing )
 		{
@@ -118,6 +117,26 @@ namespace welvitec.Core.Redemption
 				}
 
 				_foldersByEntryID.Clear();
+
+				foreach( IRedemptionMail mail in _mailsByEntryID.Values )
+				{
+					if( !mail.IsCustomDispose )
+					{
+						mail.Dispose();
+					}
+				}
+
+				_mailsByEntryID.Clear();
+
+				foreach( IRedemptionContact contact in _contactsByEntryID.Values )
+				{
+					if( !contact.IsCustomDispose )
+					{
+						contact.Dispose();
+					}
+				}
+
+				_contactsByEntryID.Clear();
 
 				if( _defaultFolderDrafts != null &&
 					!_defaultFolderDrafts.IsCustomDispose )
@@ -450,7 +469,7 @@ namespace welvitec.Core.Redemption
 					throw CreateSameTypeWrapperException( "Can't instantiate Mail of [" + NameSafe + "] RDOStore by [" + entryID + "] EntryID", ex );
 				}
 
-				// A miss adds a new entry; nothing in this class ever removes one or releases it.
+				// A miss adds a new entry; entries are only released when the store is disposed.
 				_mailsByEntryID.Add( entryID, mail );
 			}
 
