@@ -196,7 +196,7 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
                 SourceProviderColumn uidColumn = Columns.FirstOrDefault(c => c.FieldName == "uniqueID");
                 string[] domains = DataDictionaryContainer.eData.TrustedActiveDirectoryDomains;
                 var ouLoader = new ActiveDirectoryFetcher(ObjectClass.User, domains, _useRecursiveADDomain);
-                ouLoader.CustomFilter = uidColumn.ActiveDirectoryAttr + "=" + uniqueID;
+                ouLoader.CustomFilter = uidColumn.ActiveDirectoryAttr + "=" + EscapeLdapFilterValue(uniqueID);
                 ouLoader.IncludeSystemObjects = true;
                 
                 IEnumerable<ActiveDirectoryItem> items = ouLoader.FetchItems(Columns.Select(x => x.ActiveDirectoryAttr.Split(':')[0]).Distinct().ToArray(), null);
@@ -214,6 +214,25 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
                 throw new Exception("Can't retreive properties of " + DisplaySourceName + " contact with [" + uniqueID + "] Unique ID", ex);
             }
 	    }
+
+        private static string EscapeLdapFilterValue(string value)
+        {
+            if (value == null) return null;
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '\\': sb.Append("\\5c"); break;
+                    case '*': sb.Append("\\2a"); break;
+                    case '(': sb.Append("\\28"); break;
+                    case ')': sb.Append("\\29"); break;
+                    case '\0': sb.Append("\\00"); break;
+                    default: sb.Append(c); break;
+                }
+            }
+            return sb.ToString();
+        }
 
 		#endregion SourceProviderBase Members
 
@@ -398,9 +417,9 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
 
                     // Only values the resolver returned are replaced. Unresolved ODN values and
                     // ordinary addresses stay as they are.
-                    if (odnToSmtpEmails.ContainsKey(email1)) SetContactProperty(contact, "email1", odnToSmtpEmails[email1]);
-                    if (odnToSmtpEmails.ContainsKey(email2)) SetContactProperty(contact, "email2", odnToSmtpEmails[email2]);
-                    if (odnToSmtpEmails.ContainsKey(email3)) SetContactProperty(contact, "email3", odnToSmtpEmails[email3]);
+                    if (email1 != null && odnToSmtpEmails.ContainsKey(email1)) SetContactProperty(contact, "email1", odnToSmtpEmails[email1]);
+                    if (email2 != null && odnToSmtpEmails.ContainsKey(email2)) SetContactProperty(contact, "email2", odnToSmtpEmails[email2]);
+                    if (email3 != null && odnToSmtpEmails.ContainsKey(email3)) SetContactProperty(contact, "email3", odnToSmtpEmails[email3]);
 
 
                     // NewlineSplitter splits on each newline character. RemoveEmptyEntries drops
@@ -435,7 +454,7 @@ namespace welvitec.ECOPlatform.DataDictionary.ContactSource
                 //как следствие - все 4 поля нам нужно проверить.
                 //может быть так что, например, первый емэйл проверочного пользователя находится в email2
                 var odns = contacts
-                    .Select(c => GetContactProperty(c, "proxyAddressesODN"))
+                    .SelectMany(c => (GetContactProperty(c, "proxyAddressesODN") ?? "").Split(NewlineSplitter, StringSplitOptions.RemoveEmptyEntries))
                     .Where(val => !string.IsNullOrEmpty(val)).ToList();
 
                 // Any email field that is not a valid e-mail address is sent for resolution as a
