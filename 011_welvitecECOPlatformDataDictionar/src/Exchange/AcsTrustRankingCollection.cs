@@ -223,12 +223,14 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 
                 try
                 {
-                    // Active Directory is virtual, so the new source gets an index after it. It is
-                    // saved ahead of Active Directory, which is re-added last on the next fill.
+                    // Active Directory is virtual, so the new source takes the index after the last
+                    // persisted entry. It is saved ahead of Active Directory, which the refill re-adds
+                    // last.
                     result = GetNextTrustRankingIndex(this);
                     base.Add(new AcsTrustRanking(acsName, result, false));
 
                     Save(this);
+                    FillCollection();
                 }
                 catch (Exception error)
                 {
