@@ -294,8 +294,9 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 				}
 				else if (File.Exists(fullImagePath))
 				{
+					using (var fullImage = new Bitmap(fullImagePath))
 					using (var fileStream = new FileStream(picturePath, FileMode.Create))
-						SavePictureToFile(welvitec.Core.Common.Graphics.ResizeImage(new Bitmap(fullImagePath), size.Value, size.Value), fileStream);
+						SavePictureToFile(welvitec.Core.Common.Graphics.ResizeImage(fullImage, size.Value, size.Value), fileStream);
 					Tracer.TraceMessage("Resized picture of [" + this.Subject + "] Exchange contact was saved to file + [" + picturePath + "]", EntryType.Debug);
 				}
 			}
