@@ -850,11 +850,11 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 			}
 			// The result becomes true only for connector, server, connection, DataSource and
 			// Catalog changes. MDS, exclude and backup settings are saved without raising it.
-			if (!exchangeMailBES.MDSServers.SequenceEqual(bes.MDSServers))
+			if (!exchangeMailBES.MDSServers.SequenceEqual(bes.MDSServers ?? new string[0]))
 			{
 				// A copy is stored so that later changes to the caller's array do not alter the
 				// mail's state.
-				exchangeMailBES.MDSServers = (bes.MDSServers.Clone() as string[]);
+				exchangeMailBES.MDSServers = (bes.MDSServers == null) ? new string[0] : (bes.MDSServers.Clone() as string[]);
 			}
 			if (exchangeMailBES.MDSUseSelected != bes.MDSUseSelected)
 			{
