@@ -54,9 +54,20 @@ namespace welvitec.ECOPlatform.DataDictionary.Merge
         {
             unchecked
             {
-                // The hash is taken from the collection references, not their contents, so two
-                // equal instances holding different list objects can hash differently.
-                return ((_removed != null ? _removed.GetHashCode() : 0) * 397) ^ (_added != null ? _added.GetHashCode() : 0);
+                // The hash is taken from the collection contents in order, matching Equals.
+                return (SequenceHash(_removed) * 397) ^ SequenceHash(_added);
+            }
+        }
+        private static int SequenceHash(IEnumerable<TContact> items)
+        {
+            if (items == null)
+                return 0;
+            unchecked
+            {
+                int hash = 17;
+                foreach (var item in items)
+                    hash = hash * 31 + EqualityComparer<TContact>.Default.GetHashCode(item);
+                return hash;
             }
         }
     }
