@@ -98,8 +98,8 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
         public bool UseMDSIdentity { get; private set; }
 		
         /// <summary>
-        /// Has no null guard, so a null identity from JSON stays null and later Dispose, Clone and
-        /// ToContract calls use it directly.
+        /// Has no null guard, so a null identity from JSON stays null; Dispose, Clone and
+        /// ToContract allow for it.
         /// </summary>
         [JsonProperty]
         public StorageBlackberryServerMdsIdentity MDSIdentity { get; private set; }
@@ -124,8 +124,9 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
             {
                 Servers.Dispose();
                 MDSServers.Dispose();
-                // Called without a null check on MDSIdentity.
-                MDSIdentity.Dispose();
+                // MDSIdentity may be null when the identity is not in use.
+                if (MDSIdentity != null)
+                    MDSIdentity.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -259,7 +260,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
         {
             return ExecRead<StorageBlackberryServerConnector>(delegate 
             {
-                return new StorageBlackberryServerConnector(Columns.Clone(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, LastIncrementalUpdateDate, ConnectorType, Servers.Clone(), ConnectionString, DataSource, Catalog, MDSServers.Clone(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity.Clone());
+                return new StorageBlackberryServerConnector(Columns.Clone(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, LastIncrementalUpdateDate, ConnectorType, Servers.Clone(), ConnectionString, DataSource, Catalog, MDSServers.Clone(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity == null ? null : MDSIdentity.Clone());
             });
         }
 
@@ -272,7 +273,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
             {
                 // Only the servers lose their contacts; the MDS servers and identity are copied in
                 // full.
-                return new StorageBlackberryServerConnector(Columns.Clone(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, LastIncrementalUpdateDate, ConnectorType, Servers.CloneWithoutContacts(), ConnectionString, DataSource, Catalog, MDSServers.Clone(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity.Clone());
+                return new StorageBlackberryServerConnector(Columns.Clone(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, LastIncrementalUpdateDate, ConnectorType, Servers.CloneWithoutContacts(), ConnectionString, DataSource, Catalog, MDSServers.Clone(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity == null ? null : MDSIdentity.Clone());
             });
         }
 
@@ -283,7 +284,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
         {
             return ExecRead<BlackberryServerConnector>(delegate 
             {
-                return new BlackberryServerConnector(Type, Name, Columns.ToContract(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, ConnectorType, Servers.ToContract(), ConnectionString, DataSource, Catalog, MDSServers.ToArray(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity.ToContract());
+                return new BlackberryServerConnector(Type, Name, Columns.ToContract(), SourceMailEntryID, LastUpdateSuccessful, LastFetchDate, LastUpdateDate, ConnectorType, Servers.ToContract(), ConnectionString, DataSource, Catalog, MDSServers.ToArray(), MDSUseSelected, MDSHost, Exclude, DataSourceBackup, UseMDSIdentity, MDSIdentity == null ? null : MDSIdentity.ToContract());
             });
         }
 
