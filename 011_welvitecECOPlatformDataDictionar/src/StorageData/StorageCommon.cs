@@ -454,7 +454,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 		}
 		/// <summary>
 		/// Empty or null values sort after non-empty ones, so blank fields go last. When both are
-		/// empty, the final comparison still runs; a null value on this side throws there.
+		/// empty, the final comparison still runs and handles null values without throwing.
 		/// </summary>
 		int CompareTo(string strThis, string strObj)
 		{
@@ -468,7 +468,7 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 				return -1;
 			}
 
-			return strThis.CompareTo(strObj);
+			return string.Compare(strThis, strObj);
 		}
 		#endregion
 		#region ICloneable
