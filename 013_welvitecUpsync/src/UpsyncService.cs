@@ -646,6 +646,10 @@ namespace welvitec.Upsync
                         return;
                     }
                 }
+                else if ( !_initialized )
+                {
+                    InitSync();
+                }
 
                 // Upgrades the held upgradeable lock. The flag is set before PerformUpserts so an
                 // overlapping tick sees the pass as running.
