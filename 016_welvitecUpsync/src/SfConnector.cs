@@ -225,6 +225,11 @@ namespace welvitec.Upsync
                 _searchIds.Keys.CopyTo(searchIds, 0);
 
                 var sfContacts = Retrieve(_fieldList, "Contact", searchIds);
+                if (sfContacts == null)
+                {
+                    _logger.Warn("Retrieve returned no results for {0} TargetIds", searchIds.Length);
+                    return;
+                }
 
                 for (int i = 0; i < sfContacts.Count(); i++)
                 {
