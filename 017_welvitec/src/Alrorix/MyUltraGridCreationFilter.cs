@@ -34,6 +34,18 @@ namespace Alrorix
             if (header == null)
                 return;
 
+            List<CheckBoxUIElement> staleBoxes = new List<CheckBoxUIElement>();
+            foreach (KeyValuePair<CheckBoxUIElement, string> existingBox in this.dicFields)
+            {
+                if (existingBox.Value == header.Column.Key)
+                    staleBoxes.Add(existingBox.Key);
+            }
+            foreach (CheckBoxUIElement staleBox in staleBoxes)
+            {
+                staleBox.ElementClick -= new UIElementEventHandler(u_ElementClick);
+                this.dicFields.Remove(staleBox);
+            }
+
             CheckBoxUIElement checkboxButtonUIElement = new CheckBoxUIElement(headerElement);
 
             // The tick state is read again from the main form every time the header's elements are
@@ -41,8 +53,7 @@ namespace Alrorix
             checkboxButtonUIElement.CheckState = parentForm.FieldsVisibility[header.Column.Key] ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
             checkboxButtonUIElement.ElementClick += new UIElementEventHandler(u_ElementClick);
 
-            // Indexer assignment overwrites rather than throws, so a rebuilt header simply adds
-            // its new box under the same column key.
+            // The box of an earlier build of this column's header was removed above.
             this.dicFields[checkboxButtonUIElement] = header.Column.Key;
 
             // Box is 16 px wide and inset 2 px; an inner rect at Left 100, Y 10, height 20 gives
