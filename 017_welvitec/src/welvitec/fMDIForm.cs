@@ -1079,6 +1079,7 @@ namespace welvitec
       // 61 is the height of the docked toolbar panel pnControl, so only the area below it is
       // shared out.
       int newHeight = this.ClientSize.Height - 5 - 61;
+      if (this.WindowState == FormWindowState.Minimized || newWidth <= 0 || newHeight <= 0) return;
 
       int oldWidth = fMain.Width;
       int oldHeight = fMain.Height;
