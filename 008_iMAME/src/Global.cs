@@ -56,7 +56,7 @@ namespace iMAME
 		
 		/// <summary>
 		/// Drops icons whose last use is more than ten minutes old, or everything when blnTerminate
-		/// is true. If either table was never stored, Hashtable.Synchronized(null) throws and the
+		/// is true. If either table was never stored, reading it throws and the
 		/// swallowed exception makes this a no-op.
 		/// </summary>
 		private void CleanIconCache(bool blnTerminate)
@@ -66,8 +66,11 @@ namespace iMAME
 			bool blnRemoved = false;   // whether any items were removed
 			
 			try {
-    			tblIcons = Hashtable.Synchronized((Hashtable)Application["Icons"]);
-				tblAccess = Hashtable.Synchronized((Hashtable)Application["Access"]);
+    			tblIcons = (Hashtable)Application["Icons"];
+				tblAccess = (Hashtable)Application["Access"];
+				// A table stored back below is already synchronized and is not wrapped again.
+				if (!tblIcons.IsSynchronized) tblIcons = Hashtable.Synchronized(tblIcons);
+				if (!tblAccess.IsSynchronized) tblAccess = Hashtable.Synchronized(tblAccess);
 				if (blnTerminate) {
 					// clear both tables
 					tblIcons.Clear();
