@@ -183,10 +183,10 @@ namespace welvitec.ECOPlatform.ExchangeProvider.Content
             else if (!string.IsNullOrEmpty(PropGUID) && !string.IsNullOrEmpty(PropID))
             {
                 Guid propertyGuid = new Guid(PropGUID);
-                int propertyType = -1;
-                if (int.TryParse(PropID, System.Globalization.NumberStyles.HexNumber, new System.Globalization.CultureInfo("en-US"), out propertyType))
+                int propertyId = -1;
+                if (int.TryParse(PropID, System.Globalization.NumberStyles.HexNumber, new System.Globalization.CultureInfo("en-US"), out propertyId))
                 {
-                    definition = new ExtendedPropertyDefinition(propertyGuid, (int)propertyType, ValueType.ToMapiPropertyType());
+                    definition = new ExtendedPropertyDefinition(propertyGuid, propertyId, ValueType.ToMapiPropertyType());
                 }
                 else
                 {
