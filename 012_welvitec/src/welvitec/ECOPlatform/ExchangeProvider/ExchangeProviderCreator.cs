@@ -68,19 +68,19 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                     // For EWS the userName argument is used as the autodiscover address; an empty
                     // or null userName falls back to the configured EWSAutodiscoverEmail, and
                     // serverName is ignored.
-                    string autodiscorverEmail = string.IsNullOrEmpty(userName) ? eData.EWSAutodiscoverEmail : userName;
+                    string autodiscoverEmail = string.IsNullOrEmpty(userName) ? eData.EWSAutodiscoverEmail : userName;
                     string serviceURL = eData.EWSServiceURL;
                     ExchangeStoreType exchangeStoreType = store;
                     string credentialUserName = eData.EWSUserName;
                     SecureString credentialPassword = eData.EWSPassword;
                     string credentialDomain = eData.EWSDomain;
-                    string credentialAutodiscoverEmail = eData.EWSImpersonateUserEmail;
+                    string credentialImpersonateEmail = eData.EWSImpersonateUserEmail;
                     // A negative configured version means "let the server choose" and becomes
                     // null; zero or more is cast straight to ExchangeVersion, so it must be a
                     // defined member.
                     ExchangeVersion? credentialClientRequestedServerVersion = eData.EWSExchangeVersion < 0 ? null : (ExchangeVersion?)eData.EWSExchangeVersion;
 
-                    exchangeProvider = new EWSProvider(autodiscorverEmail, serviceURL, exchangeStoreType, credentialUserName, credentialPassword, credentialDomain, credentialAutodiscoverEmail, credentialClientRequestedServerVersion, true);
+                    exchangeProvider = new EWSProvider(autodiscoverEmail, serviceURL, exchangeStoreType, credentialUserName, credentialPassword, credentialDomain, credentialImpersonateEmail, credentialClientRequestedServerVersion, true);
                     Tracer.TraceMessage("EWS Exchange Provider with specified credentials was created successfully");
 			        break;
 
@@ -165,16 +165,16 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                 case ExchangeProviderType.EWS:
                     // Unlike the user-specific overload, the autodiscover address always comes
                     // from the settings here.
-                    string autodiscorverEmail = eData.EWSAutodiscoverEmail;
+                    string autodiscoverEmail = eData.EWSAutodiscoverEmail;
                     string serviceURL = eData.EWSServiceURL;
                     ExchangeStoreType exchangeStoreType = store;
                     string credentialUserName = eData.EWSUserName;
                     SecureString credentialPassword = eData.EWSPassword;
                     string credentialDomain = eData.EWSDomain;
-                    string credentialAutodiscoverEmail = eData.EWSImpersonateUserEmail;
+                    string credentialImpersonateEmail = eData.EWSImpersonateUserEmail;
                     ExchangeVersion? credentialClientRequestedServerVersion = eData.EWSExchangeVersion < 0 ? null : (ExchangeVersion?)eData.EWSExchangeVersion;
 
-                    exchangeProvider = new EWSProvider(autodiscorverEmail, serviceURL, exchangeStoreType, credentialUserName, credentialPassword, credentialDomain, credentialAutodiscoverEmail, credentialClientRequestedServerVersion, true);
+                    exchangeProvider = new EWSProvider(autodiscoverEmail, serviceURL, exchangeStoreType, credentialUserName, credentialPassword, credentialDomain, credentialImpersonateEmail, credentialClientRequestedServerVersion, true);
                     Tracer.TraceMessage("EWS Exchange Provider with default credentials was created successfully");
                     break;
 
