@@ -123,11 +123,10 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                 long[] dateConvert = new long[] { long.Parse(dateSplit[0]), long.Parse(dateSplit[1]) }; // [0],[1] 는 64비트를 32비트로 나눈 값 (dwHighDateTime, dwLowDateTime)
 
                 // 8바이트 파일형식으로 변환 (날짜계산 변수화)
-                long D2LDate = (dateConvert[0] << 32) + dateConvert[1];
+                long fileTime = (dateConvert[0] << 32) + dateConvert[1];
 
                 // 리턴값 (long => DateTime)
-                DateTime lueDate = DateTime.FromFileTime(D2LDate).ToUniversalTime();
-                return lueDate;
+                return DateTime.FromFileTime(fileTime).ToUniversalTime();
             }
             catch (Exception ex)
             {
@@ -142,10 +141,10 @@ namespace welvitec.ECOPlatform.ExchangeProvider
         internal static System.Runtime.InteropServices.ComTypes.FILETIME ToFILETIME(this DateTime dateTime)
         {
             System.Runtime.InteropServices.ComTypes.FILETIME fTime = new System.Runtime.InteropServices.ComTypes.FILETIME(); 
-            long hFT2 = dateTime.ToFileTimeUtc();
+            long fileTimeUtc = dateTime.ToFileTimeUtc();
 
-            fTime.dwHighDateTime = (int)(hFT2 >> 32);
-            fTime.dwLowDateTime = (int)(hFT2 & 0xFFFFFFFFL);
+            fTime.dwHighDateTime = (int)(fileTimeUtc >> 32);
+            fTime.dwLowDateTime = (int)(fileTimeUtc & 0xFFFFFFFFL);
             return fTime;
         }
 

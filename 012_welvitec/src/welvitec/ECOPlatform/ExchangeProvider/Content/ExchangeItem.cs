@@ -40,11 +40,11 @@ namespace welvitec.ECOPlatform.ExchangeProvider.Content
         public bool SetFieldValue(string fieldName, string newValue)
         {
             bool result = false;
-            ExchangeFieldValue nextFieldValue = Fields.FirstOrDefault(f => (f.FieldName == fieldName));
-            if (nextFieldValue != null)
+            ExchangeFieldValue fieldValue = Fields.FirstOrDefault(f => (f.FieldName == fieldName));
+            if (fieldValue != null)
             {
-                nextFieldValue.Value = newValue;
-                _exchangeProvider.SetFolderItemValue(_folderEntryID, _itemEntryID, new[] { nextFieldValue });
+                fieldValue.Value = newValue;
+                _exchangeProvider.SetFolderItemValue(_folderEntryID, _itemEntryID, new[] { fieldValue });
                 result = true;
             }
             return result;
