@@ -336,19 +336,19 @@ namespace welvitec.ECOPlatform.ExchangeProvider
 
             foreach (var item in redemptionFolderList)
             {
-                IRedemptionFolder curFolderItemType = null;
+                IRedemptionFolder subFolder = null;
                 try
                 {
-                    curFolderItemType = item as IRedemptionFolder;
+                    subFolder = item as IRedemptionFolder;
                 }
                 catch (COMException exc)
                 {
                     Tracer.TraceMessage(exc.ToFullString(), EntryType.Error);
                 }
 
-                if (curFolderItemType != null)
+                if (subFolder != null)
                 {
-                    retValue.Add(curFolderItemType.ToExchangeFolder(this));
+                    retValue.Add(subFolder.ToExchangeFolder(this));
                 }
             }
 
@@ -417,7 +417,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             // The query always needs the long-term entry ID column so rows with truncated values
             // can be reloaded by ID; if the caller did not ask for it, it is appended at the end
             // and its index is recorded so it can be left out of the returned values.
-            if (propertiesCol.FirstOrDefault(item => item.TagNum != null && item.TagNum.Value == 0x66700102) == null)
+            if (propertiesCol.FirstOrDefault(item => item.TagNum != null && item.TagNum.Value == (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE) == null)
             {
                 propertiesCol.Add(ExchangeField.LongTermEntryID);
                 longTermEntryIDIndex = propertiesCol.Count - 1;
@@ -435,7 +435,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             // A filter on the long-term entry ID is matched against the entry ID
                             // column instead, but the value stays the caller's; only the column is
                             // swapped.
-                            var qItem = item.TagNum != null && item.TagNum.Value == 0x66700102
+                            var qItem = item.TagNum != null && item.TagNum.Value == (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE
                                       ? new ExchangeFieldValue(ExchangeField.EntryID, item.Value)
                                       : item;
 
@@ -449,19 +449,19 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             foreach (IRedemptionSelectedRowList row in folder.ItemList.MapiTable.ExecSelectSQL(folder, query))
             {
                 var curValues = new List<ExchangeFieldValue>();
-                var curFolderEntryId = (String)null;
-                var largeItemsIDI = new List<Int32>();
+                var curItemEntryId = (String)null;
+                var largeColumnIndexes = new List<Int32>();
 
-                for (Int32 colIDI = 0; colIDI < queryColumns.Length; colIDI++)
+                for (Int32 colIndex = 0; colIndex < queryColumns.Length; colIndex++)
                 {
-                    var curValue = row.GetFieldValueOrDefault(queryColumns[colIDI], DBNull.Value);
+                    var curValue = row.GetFieldValueOrDefault(queryColumns[colIndex], DBNull.Value);
                     if (DBNull.Value.Equals(curValue) || curValue == null)
                     {
                         // Null cells still yield a value with a null string so every requested
                         // field appears once in the item, except the appended ID column.
-                        if (colIDI != longTermEntryIDIndex)
+                        if (colIndex != longTermEntryIDIndex)
                         {
-                            curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], (String)null));
+                            curValues.Add(new ExchangeFieldValue(propertiesCol[colIndex], (String)null));
                         }
                     }
                     else
@@ -473,7 +473,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             curValueType == typeof(Boolean) ||
                             curValueType == typeof(DateTime)) // int, datetime
                         {
-                            curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], curValue.ToString()));
+                            curValues.Add(new ExchangeFieldValue(propertiesCol[colIndex], curValue.ToString()));
                         }
                         else if (curValueType == typeof(String)) // varchar, text
                         {
@@ -483,27 +483,27 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             // is scanned.
                             if ((curValue as String).Length >= 255)
                             {
-                                largeItemsIDI.Add(colIDI);
+                                largeColumnIndexes.Add(colIndex);
                             }
                             else
                             {
-                                if (propertiesCol[colIDI].TagNum != null)
+                                if (propertiesCol[colIndex].TagNum != null)
                                 {
                                     // The entry ID of the row comes only from a short string value
                                     // of this column; if the value was 255 chars or more it lands
                                     // in the large list and the item is built with a null entry
                                     // ID.
-                                    if (propertiesCol[colIDI].TagNum.Value == 0x66700102) // EntryID (PR_LONGTERM_ENTRYID_FROM_TABLE)
+                                    if (propertiesCol[colIndex].TagNum.Value == (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE) // EntryID (PR_LONGTERM_ENTRYID_FROM_TABLE)
                                     {
-                                        curFolderEntryId = curValue as String;
+                                        curItemEntryId = curValue as String;
                                     }
                                 }
 
                                 // The appended long-term entry ID column is used for lookup only
                                 // and never returned, so the result keeps the caller's column set.
-                                if (colIDI != longTermEntryIDIndex)
+                                if (colIndex != longTermEntryIDIndex)
                                 {
-                                    curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], (String)curValue));
+                                    curValues.Add(new ExchangeFieldValue(propertiesCol[colIndex], (String)curValue));
                                 }
                             }
                         }
@@ -513,7 +513,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             // long strings; shorter ones are flattened to one string here.
                             if ((curValue as Array).Length >= 255)
                             {
-                                largeItemsIDI.Add(colIDI);
+                                largeColumnIndexes.Add(colIndex);
                             }
                             else
                             {
@@ -547,7 +547,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                                                 .Join(Environment.NewLine);
                                 }
 
-                                curValues.Add(new ExchangeFieldValue(propertiesCol[colIDI], tmpStr));
+                                curValues.Add(new ExchangeFieldValue(propertiesCol[colIndex], tmpStr));
                             }
                         }
                         else
@@ -559,19 +559,19 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                     }
                 }
 
-                if (largeItemsIDI.Count > 0)
+                if (largeColumnIndexes.Count > 0)
                 {
-                    Tracer.TraceMessage(String.Format(@"{0} big field(s) will be loaded from Exchange", largeItemsIDI.Count));
+                    Tracer.TraceMessage(String.Format(@"{0} big field(s) will be loaded from Exchange", largeColumnIndexes.Count));
 
                     // Retrieving properties from original item since SQL View has value truncated
 
                     var uniqueIDFieldValue = curValues.FirstOrDefault(item =>
                     {
                         var itemTagRef = item.TagNum;
-                        return itemTagRef.GetValueOrDefault() == 0x66700102 && itemTagRef != null;
+                        return itemTagRef.GetValueOrDefault() == (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE && itemTagRef != null;
                     });
 
-                    var uniqueID = uniqueIDFieldValue != null ? uniqueIDFieldValue.Value : curFolderEntryId;
+                    var uniqueID = uniqueIDFieldValue != null ? uniqueIDFieldValue.Value : curItemEntryId;
 
                     if (String.IsNullOrEmpty(uniqueID))
                     {
@@ -589,7 +589,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                             // Each large column is loaded on its own; a failure on one is traced
                             // and skipped so the other fields and the item are still returned, but
                             // a thread abort is rethrown.
-                            foreach (var item in largeItemsIDI)
+                            foreach (var item in largeColumnIndexes)
                             {
                                 String itemType = String.Empty;
                                 try
@@ -635,7 +635,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                     }
                 }
 
-                retValue.Add(new ExchangeItem(this, folderEntryID, curFolderEntryId, curValues.ToArray()));
+                retValue.Add(new ExchangeItem(this, folderEntryID, curItemEntryId, curValues.ToArray()));
             }
 
             Tracer.TraceMessage(retValue.Count + @" item(s) of Exchange folder with [" + folderEntryID + @"] Entry ID was retrieved via RDO successfully");
@@ -701,7 +701,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
             var query = String.Format(@"SELECT {0} from folder WHERE ", fieldLongTermEntryID) +
                         String.Join(" OR ", filter.Select(item =>
                         {
-                            var qItem = item.TagNum != null && item.TagNum.Value == 0x66700102
+                            var qItem = item.TagNum != null && item.TagNum.Value == (long)RDOProperties.PR_LONGTERM_ENTRYID_FROM_TABLE
                                       ? new ExchangeFieldValue(ExchangeField.EntryID, item.Value)
                                       : item;
 
