@@ -55,7 +55,7 @@ namespace welvitec.Core.Redemption
                 }
                 catch (Exception)
                 {
-                    result = "#ERROR#";
+                    result = RedemptionConst.ErrorValue;
                 }
                 return result;
             }

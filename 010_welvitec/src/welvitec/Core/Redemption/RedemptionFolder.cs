@@ -157,7 +157,7 @@ namespace welvitec.Core.Redemption
                 catch (System.Threading.ThreadAbortException)
                 { throw; }
                 catch (Exception)
-                { name = "#ERROR#"; }
+                { name = RedemptionConst.ErrorValue; }
 
                 return name;
             }
@@ -176,7 +176,7 @@ namespace welvitec.Core.Redemption
                 catch (System.Threading.ThreadAbortException)
                 { throw; }
                 catch (Exception)
-                { path = "#ERROR#"; }
+                { path = RedemptionConst.ErrorValue; }
 
                 return path;
             }
@@ -230,7 +230,7 @@ namespace welvitec.Core.Redemption
             {
                 RaiseObjectDisposedExceptionIfNecessary();
 
-                return Utils.ArrayToHexString(this.Property[268370178].Value);
+                return Utils.ArrayToHexString(this.Property[PropertyId.PR_ENTRYID].Value);
             }
         }
 

@@ -139,7 +139,7 @@ namespace welvitec.Core.Redemption
                 {
                     // A fixed marker, never an exception, lets this be used inside trace and error
                     // messages built while the item may already be unusable.
-                    _SubjectSafe = "#ERROR#";
+                    _SubjectSafe = RedemptionConst.ErrorValue;
                 }
 
                 return _SubjectSafe;

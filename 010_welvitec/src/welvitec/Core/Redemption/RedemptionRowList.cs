@@ -93,7 +93,7 @@ namespace welvitec.Core.Redemption
                         // A MAPI property tag keeps its type in the low 16 bits; 0x0102 marks a
                         // binary value, so e.g. tag 0x0FFF0102 has its bytes turned into
                         // hexadecimal text before being stored.
-                        if (columnTag.HasValue && (columnTag.Value & 0xFFFF) == 0x0102)
+                        if (columnTag.HasValue && (columnTag.Value & 0xFFFF) == (int)RDOPropType.PT_BINARY)
                         {
                             data = Utils.ArrayToHexString(rowSet[index]);
                         }

@@ -185,7 +185,7 @@ namespace welvitec.Core.Redemption
 				}
 				catch( Exception )
 				{
-					name = "#ERROR#";
+					name = RedemptionConst.ErrorValue;
 				}
 
 				return name;
@@ -260,8 +260,7 @@ namespace welvitec.Core.Redemption
 				// exception if disposed
 				RaiseObjectDisposedExceptionIfNecessary();
 
-				// PR_ENTRYID
-				return Utils.ArrayToHexString( Property[ 0x0FFF0102 ].Value );
+				return Utils.ArrayToHexString( Property[ PropertyId.PR_ENTRYID ].Value );
 			}
 		}
 
