@@ -163,7 +163,7 @@ namespace welvitec.Core.Redemption
         /// <summary>
         /// Gets or sets the IRDOContactItem.Email1Address
         /// </summary>
-        /// <remarks>The Email1Address property can only be set for new RDOContactItem objects (not existing objects) created with IRDOItems.Add("IMP.Contact"). RDOContactItem objects returned by IRDOSession.GetContactFromID cannot set their Email1Address property directly. Instead set the Email1DisplayName, Email1AddrType and Email1OriginalEntryID proerties.</remarks>
+        /// <remarks>The Email1Address property can only be set for new RDOContactItem objects (not existing objects) created with IRDOItems.Add("IPM.Contact"). RDOContactItem objects returned by IRDOSession.GetContactFromID cannot set their Email1Address property directly. Instead set the Email1DisplayName, Email1AddrType and Email1OriginalEntryID properties.</remarks>
         public string Email1Address
         {
             // Get
