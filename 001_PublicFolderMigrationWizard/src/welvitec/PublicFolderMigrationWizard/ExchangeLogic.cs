@@ -223,10 +223,9 @@ namespace welvitec.PublicFolderMigrationWizard
                 throw new Exception("Not supported value of ExchangeStoreType enum.");
             }
 
-            ExchangeContactItem[] exchangeContacts = exchangeProvider.GetFolderItems(folderEntryID, _properties.ToArray()).Select(
+            return exchangeProvider.GetFolderItems(folderEntryID, _properties.ToArray()).Select(
                 itemContact => new ExchangeContactItem(itemContact.Fields.Select(
                     itemField => itemField.TagNum != null ? new ExchangeContactItem.Property(Convert.ToInt32(itemField.TagNum.Value), itemField.PropID, itemField.Value, itemField.FieldName) : new ExchangeContactItem.Property(itemField.PropID, itemField.Value, itemField.FieldName)).ToList())).ToArray();
-            return exchangeContacts;
         }
 
         public SourceProviderColumnCollection Columns { get { return _columns; } }

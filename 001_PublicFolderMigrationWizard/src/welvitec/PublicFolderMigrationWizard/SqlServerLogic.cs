@@ -352,13 +352,13 @@ namespace welvitec.PublicFolderMigrationWizard
 
                                 // This avoids a second membership row when the same contact
                                 // already belongs to the category group.
-                                tContactsInGroup folderContactKeywordgrregation = dbContext.tContactsInGroups.FirstOrDefault(record => record.contactId == dbContact.id && record.groupId == keywordGroup.id);
-                                if (folderContactKeywordgrregation == null)
+                                tContactsInGroup keywordMembership = dbContext.tContactsInGroups.FirstOrDefault(record => record.contactId == dbContact.id && record.groupId == keywordGroup.id);
+                                if (keywordMembership == null)
                                 {
-                                    folderContactKeywordgrregation = new tContactsInGroup();
-                                    folderContactKeywordgrregation.contactId = dbContact.id;
-                                    folderContactKeywordgrregation.groupId = keywordGroup.id;
-                                    dbContext.AddTotContactsInGroups(folderContactKeywordgrregation);
+                                    keywordMembership = new tContactsInGroup();
+                                    keywordMembership.contactId = dbContact.id;
+                                    keywordMembership.groupId = keywordGroup.id;
+                                    dbContext.AddTotContactsInGroups(keywordMembership);
                                 }
                                 // Saving after each keyword puts a newly created group in the
                                 // database, so the next database lookup finds it instead of adding
@@ -441,8 +441,7 @@ namespace welvitec.PublicFolderMigrationWizard
 			// validation is still stored, and it is also listed as incorrect.
 			if (!string.IsNullOrEmpty(email1) && email1.Contains('@'))
 			{
-				var result = EmailUtils.IsValidEmail(email1);
-				if (!result)
+				if (!EmailUtils.IsValidEmail(email1))
 					mResult.IncorrectEmails.Add(email1);
 			}
 			else

@@ -111,7 +111,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
 		private void WizardForm_Load(object sender, EventArgs e)
 		{
-            lblCopyright.Text = "Copyright © welvitec, Inc. 2012";
+            lblCopyright.Text = Global.Copyright;
             // Centers the label on the form's outer width; for example, a 100px label on a 760px
             // form lands at x = 330.
             lblCopyright.Location = new Point((this.Width - lblCopyright.Width) / 2, lblCopyright.Location.Y);
@@ -791,8 +791,7 @@ namespace welvitec.PublicFolderMigrationWizard
         {
             var args = e.Argument as MigrationDoWorkEventArgs;
             migrationController = new MigrationController(exchange, SelectedFolder, args.SelectedServer, args.SelectedDb, _trustedDomains);
-            var result = migrationController.StartMigration();
-            e.Result = result;
+            e.Result = migrationController.StartMigration();
         }
         #endregion
 
@@ -983,7 +982,7 @@ namespace welvitec.PublicFolderMigrationWizard
         /// <summary>
         /// Adds only tabStep6, the create/update result page.
         /// </summary>
-        private void AddToTabCollectionFirst6Steps()
+        private void AddToTabCollectionResultStep()
         {
             foreach (TabPage page in _tabPages)
                 switch (page.Name)
@@ -1037,7 +1036,7 @@ namespace welvitec.PublicFolderMigrationWizard
 
                 if (radioB_Create.Checked || radioB_Update.Checked)
                 {
-                    AddToTabCollectionFirst6Steps();
+                    AddToTabCollectionResultStep();
                     btnNext.Enabled = true;
                     btnCancel.Text = "Cancel";
 				}
