@@ -941,10 +941,10 @@ namespace AlrorixImport
                         }
                     }
 
-                    short retDialCodeUid = 0;
-                    string phone = null, ext = null;
-                    string norm_val = Util.ParsePhoneNumber.Parse(_DS_DIAL_CODE, _IsAmericaPhoneNumbers, dc_uid, (short)_DefaultCountryCode, val ?? "", out retDialCodeUid, out phone, out ext);
-                    if (retDialCodeUid <= 0)
+                    short countryCode = 0;
+                    string ext = null, dialCode = null;
+                    string norm_val = Util.ParsePhoneNumber.Parse(_DS_DIAL_CODE, _IsAmericaPhoneNumbers, dc_uid, (short)_DefaultCountryCode, val ?? "", out countryCode, out ext, out dialCode);
+                    if (countryCode <= 0)
                     {
                         file_content += "," + val;
                         file_content += ",";
@@ -952,9 +952,9 @@ namespace AlrorixImport
                     }
                     else
                     {
-                        val = phone;
+                        val = ext;
                         file_content += "," + norm_val;
-                        file_content += "," + retDialCodeUid;
+                        file_content += "," + countryCode;
                     }
                     
                 }
