@@ -410,7 +410,7 @@ namespace iMAME
 		{
 			var objSb = new System.Text.StringBuilder();
 			string strErrorString;
-			int intError = 0;
+			int intStep = 0;
 			
 			try {
 
@@ -425,8 +425,8 @@ namespace iMAME
 				objSb.Append("Begin Diagnostics<br/><br/>");
 
 				// start with instantiation of FileTransfer
-				intError += 1;
-				objSb.Append(intError.ToString() + ". Attempting to instantiate FileTransfer object...<br/>");
+				intStep += 1;
+				objSb.Append(intStep.ToString() + ". Attempting to instantiate FileTransfer object...<br/>");
 				
 				iACW.FileTransfer objIACW = null;
 
@@ -448,8 +448,8 @@ namespace iMAME
 
 				// test GetIcon with 'test' value
 				strErrorString = string.Empty;
-				intError += 1;
-				objSb.Append(intError.ToString() + ". Checking GetIcon method...<br/>");
+				intStep += 1;
+				objSb.Append(intStep.ToString() + ". Checking GetIcon method...<br/>");
 
 				try {
 					string strList = "test";
@@ -470,8 +470,8 @@ namespace iMAME
 				}
 
 				// test GetPDL with 'test' value
-				intError += 1;
-				objSb.Append(intError.ToString() + ". Checking GetPDL method...<br/>");
+				intStep += 1;
+				objSb.Append(intStep.ToString() + ". Checking GetPDL method...<br/>");
 				strErrorString = string.Empty;
 
 				try {

@@ -24,7 +24,7 @@ namespace Redemption
         /// Combined with a base type code by bitwise OR to mark a multi-valued property, e.g.
         /// PT_STRING8 | PT_MV_FLAG gives 0x101E.
         /// </summary>
-        public const Int32 PT_MV_FLAG = ((int)4096);
+        public const Int32 PT_MV_FLAG = 4096;
         public const String PS_PUBLIC_STRINGS = "{00020329-0000-0000-C000-000000000046}"; ///< public strings PropertySet
         public const String PS_APPT = "{00062002-0000-0000-C000-000000000046}";///< appointments PropertySet
         public const String PS_TASK = "{00062003-0000-0000-C000-000000000046}";///< tasks PropertySet

@@ -354,8 +354,7 @@ namespace welvitec.Upsync
             var db = new SqlDataContext(_cxnString);
             // Lazy query of the records left in Committed state by SaveCommittedChanges with
             // posted set to false.
-            var work = from c in db.ExchangeContacts where c.UserId == userId && c.Status == (int)ExchangeContactStatus.Committed select c;
-            return work;
+            return from c in db.ExchangeContacts where c.UserId == userId && c.Status == (int)ExchangeContactStatus.Committed select c;
         }
 
         /// <summary>
@@ -423,8 +422,7 @@ namespace welvitec.Upsync
         public IEnumerable<ExchangeContact> GetAllExContacts()
         {
             var db = new SqlDataContext(_cxnString);
-            var workWith = from c in db.ExchangeContacts select c;
-            return workWith;
+            return from c in db.ExchangeContacts select c;
         }
 
         /// <summary>
@@ -843,10 +841,9 @@ namespace welvitec.Upsync
             // or processed is never overwritten or deleted here; a later change to it gets a fresh
             // record instead. SingleOrDefault throws if two open records share the same item,
             // folder and user, so callers depend on at most one open record per item.
-            var updateRecord = db.ExchangeContacts.SingleOrDefault(
+            return db.ExchangeContacts.SingleOrDefault(
                 r => (r.Status == (int)ExchangeContactStatus.Pending || r.Status == (int)ExchangeContactStatus.OnHold) && r.ItemId == itemSourceKey &&
                 r.FolderId == folderSourceKey && r.UserId == userId);
-            return updateRecord;
         }
 
         private string GetUniqueId(RDOContactItem contact)
@@ -854,7 +851,7 @@ namespace welvitec.Upsync
             try
             {
                 // Any failure reading the named property is swallowed and treated as no id.
-                var id = contact["http://schemas.microsoft.com/mapi/string/{00020329-0000-0000-C000-000000000046}/welvitecUniqueID"];
+                var id = contact[RDO.DASL_PUBLIC_STRINGS + "welvitecUniqueID"];
                 if (id != null)
                     return Convert.ToString(id);
             }
