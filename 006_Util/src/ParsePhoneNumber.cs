@@ -71,7 +71,7 @@ namespace Util {
 
             Ext = "";
 	        if (p >= 0) {
-                // Ext keeps the marker text here, such as " x399". Line 95 strips it down to
+                // Ext keeps the marker text here, such as " x399". GetJustDigits below strips it down to
                 // digits, leaving "399".
                 Ext = Phone.Substring(p);
                 Phone = Phone.Substring(0, p);

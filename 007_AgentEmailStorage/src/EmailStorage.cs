@@ -610,9 +610,7 @@ namespace AgentEmailStorage
 
                     // The array grows by one slot for each accepted row and keeps the earlier IDs
                     // in order. With no matching row the method returns an empty array, not null.
-                    int i = -1;
-                    i = newItems.Length;
-                    i = i + 1;
+                    int i = newItems.Length + 1;
 
                     string [] temp = new string[i];
 
@@ -653,7 +651,7 @@ namespace AgentEmailStorage
                     return 0;
                 case RDOPropType.PT_BOOLEAN:
                     if (varRow is System.Boolean)
-                        return (bool)(varRow);
+                        return varRow;
                     return false;
                 case RDOPropType.PT_STRING8:
                     if (varRow is string)
