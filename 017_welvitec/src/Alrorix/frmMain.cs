@@ -1074,28 +1074,28 @@ namespace Alrorix
 			for (int i = 0; i < ds.Tables["SourceMCL2"].Rows.Count; i++)
 			{
 				DataRow dr = ds.Tables["SourceMCL2"].Rows[i];
-				string phID = Get(dr, "MCLID");
+				string mclIds = Get(dr, "MCLID");
 				// MCLID holds IDs wrapped one per pair, so "{3}{7}" splits on '}' into "{3", "{7"
 				// and a trailing empty piece. Substring(1) then drops the opening brace.
-				string[] idsArr = phID.Split('}');
+				string[] idsArr = mclIds.Split('}');
 				string allcats = "";
 				bool isOriginalCategory = false;
 				foreach (string id in idsArr)
 				{
 					if (string.IsNullOrEmpty(id))
 						continue;
-					string iid = id.Substring(1);
-					if (string.IsNullOrEmpty(iid))
+					string idText = id.Substring(1);
+					if (string.IsNullOrEmpty(idText))
 						continue;
-					int idd = int.Parse(iid);
-					if (idd == originalID)
+					int mclId = int.Parse(idText);
+					if (mclId == originalID)
 					{
 						isOriginalCategory = true;
 					}
-					DataRow[] drs1 = ds.Tables["ListMCL"].Select(@"MCLID='" + idd.ToString() + @"'");
+					DataRow[] drs1 = ds.Tables["ListMCL"].Select(@"MCLID='" + mclId.ToString() + @"'");
 					if ((drs1 == null) || (drs1.Length != 1))
 					{
-						System.Windows.Forms.MessageBox.Show(this, @"drs.Length != 1: " + drs1.Length.ToString() + @" MCLID='" + idd.ToString() + @"'", "TBL manager");
+						System.Windows.Forms.MessageBox.Show(this, @"drs.Length != 1: " + drs1.Length.ToString() + @" MCLID='" + mclId.ToString() + @"'", "TBL manager");
 						continue;
 					}
 					if (allcats.Length > 0)
@@ -1257,10 +1257,10 @@ namespace Alrorix
 				DataRow newRow = dt.NewRow();
 				foreach (string ebField in mappedFields.Keys)
 				{
-					string uRLfield = dr[mappedFields[ebField]].ToString();
-					uRLfield = uRLfield.Trim();
+					string fieldValue = dr[mappedFields[ebField]].ToString();
+					fieldValue = fieldValue.Trim();
 					//телефонен номер и не празен
-					if (!string.IsNullOrEmpty(uRLfield) && (ebField.ToLower().IndexOf("phone") >= 0))
+					if (!string.IsNullOrEmpty(fieldValue) && (ebField.ToLower().IndexOf("phone") >= 0))
 					{
 						int country = 0;
 						// The result table's columns are the mapped target names plus added ones.
@@ -1293,7 +1293,7 @@ namespace Alrorix
 
 						string newText = Util.ParsePhoneNumber.Parse(
 							_DS_DIAL_CODE, _IsAmericaPhoneNumbers, country,
-							(short)_DefaultCountryCode, uRLfield, out iCtyCode,
+							(short)_DefaultCountryCode, fieldValue, out iCtyCode,
 							out sOptionalInfo, out sSubscriberNumber);
 
 
@@ -1307,36 +1307,36 @@ namespace Alrorix
 								newColumn.SetOrdinal(0);
 							}
 							newRow["warning"] = newRow["warning"].ToString() + 
-								String.Format("Invalid country code in phone number '{0}'!",  uRLfield);
+								String.Format("Invalid country code in phone number '{0}'!",  fieldValue);
 						}
 						else												
 						{
-							uRLfield = newText;
-							string cityField = ebField + " Country Calling Code";
-							if (!dt.Columns.Contains(cityField))
+							fieldValue = newText;
+							string codeField = ebField + " Country Calling Code";
+							if (!dt.Columns.Contains(codeField))
 							{
-								DataColumn newColumn = dt.Columns.Add(cityField);
+								DataColumn newColumn = dt.Columns.Add(codeField);
 								// Inserting at the field's index puts the new column just before
 								// it. With Ext inserted the same way afterwards, "Mobile Phone"
 								// ends up ordered as "Mobile Phone Country Calling Code", "Mobile
 								// Phone Ext", "Mobile Phone".
 								newColumn.SetOrdinal(dt.Columns.IndexOf(ebField));
 							}
-							newRow[cityField] = iCtyCode;
+							newRow[codeField] = iCtyCode;
 
 							if (!string.IsNullOrEmpty(sOptionalInfo))
 							{
-								string newCity = ebField + " Ext";
-								if (!dt.Columns.Contains(newCity))
+								string extField = ebField + " Ext";
+								if (!dt.Columns.Contains(extField))
 								{
-									DataColumn newColumn = dt.Columns.Add(newCity);
+									DataColumn newColumn = dt.Columns.Add(extField);
 									newColumn.SetOrdinal(dt.Columns.IndexOf(ebField));
 								}
-								newRow[newCity] = sOptionalInfo;
+								newRow[extField] = sOptionalInfo;
 							}
 						}
 					}
-					newRow[ebField] = uRLfield;
+					newRow[ebField] = fieldValue;
 				}
 				dt.Rows.Add(newRow);
 			}
@@ -1481,22 +1481,22 @@ namespace Alrorix
 			{
 				// This flag becomes true when any row has a non-blank value. A column is counted
 				// as empty only when no row does.
-				bool isNeedHide = false;
+				bool hasValue = false;
 				foreach(DataRowView drv in ( ugEPS.DataSource as DataView))
 				{
 					if ((drv[ col.Key ] != null) && (drv[ col.Key ] != DBNull.Value) && (drv[ col.Key ].ToString().Trim() != ""))
 					{
-						isNeedHide = true;
+						hasValue = true;
 						break;
 					}
 				}
 
-				if (!isNeedHide)
+				if (!hasValue)
 					count++;
 				// Only visible columns are changed, and is_need_hide false just counts without
 				// hiding anything.
 				if (is_need_hide && !col.Hidden)
-					col.Hidden = !isNeedHide;
+					col.Hidden = !hasValue;
 			}
 			return count;
 		}
@@ -1825,31 +1825,31 @@ namespace Alrorix
 
 		public void btSaveMapping_Click(object sender, System.EventArgs e)
 		{
-			string dirname = tbl.FileNameDefault;
+			string fileName = tbl.FileNameDefault;
 
 			XmlDocument doc = new XmlDocument();
 			XmlNode xmlnode = doc.CreateNode(XmlNodeType.XmlDeclaration, null, null);
 			doc.AppendChild(xmlnode);
-			XmlNode contactsNode = doc.CreateNode(XmlNodeType.Element, "mapping", "");
-			doc.AppendChild(contactsNode);
+			XmlNode mappingNode = doc.CreateNode(XmlNodeType.Element, "mapping", "");
+			doc.AppendChild(mappingNode);
 
-			XmlNode mfieldspNode = doc.CreateNode(XmlNodeType.Element, "fieldsmapping", "");
-			contactsNode.AppendChild(mfieldspNode);
+			XmlNode fieldsMappingNode = doc.CreateNode(XmlNodeType.Element, "fieldsmapping", "");
+			mappingNode.AppendChild(fieldsMappingNode);
 
-			foreach (string everField in mappedFields.Keys)
+			foreach (string ebField in mappedFields.Keys)
 			{
 				XmlNode node = doc.CreateNode(XmlNodeType.Element, "add", "");
 				XmlAttribute attribute = doc.CreateAttribute("ia");
-				attribute.InnerText = mappedFields[everField];
+				attribute.InnerText = mappedFields[ebField];
 				node.Attributes.Append(attribute);
 				attribute = doc.CreateAttribute("alrorix");
-				attribute.InnerText = everField;
+				attribute.InnerText = ebField;
 				node.Attributes.Append(attribute);
-				mfieldspNode.AppendChild(node);
+				fieldsMappingNode.AppendChild(node);
 			}
 
-			XmlNode rfieldspNode = doc.CreateNode(XmlNodeType.Element, "fieldsrename", "");
-			contactsNode.AppendChild(rfieldspNode);
+			XmlNode fieldsRenameNode = doc.CreateNode(XmlNodeType.Element, "fieldsrename", "");
+			mappingNode.AppendChild(fieldsRenameNode);
 
 			foreach (string ia in renamedFields.Keys)
 			{
@@ -1860,11 +1860,11 @@ namespace Alrorix
 				attribute = doc.CreateAttribute("name");
 				attribute.InnerText = renamedFields[ia];
 				node.Attributes.Append(attribute);
-				rfieldspNode.AppendChild(node);
+				fieldsRenameNode.AppendChild(node);
 			}
 
-			XmlNode nvieldspNode = doc.CreateNode(XmlNodeType.Element, "fieldsnonvisible", "");
-			contactsNode.AppendChild(nvieldspNode);
+			XmlNode fieldsNonVisibleNode = doc.CreateNode(XmlNodeType.Element, "fieldsnonvisible", "");
+			mappingNode.AppendChild(fieldsNonVisibleNode);
 
 			// Hidden columns that are also mapped are left out here, because loading hides mapped
 			// source columns again from the mapping section.
@@ -1878,10 +1878,10 @@ namespace Alrorix
 				XmlAttribute attribute = doc.CreateAttribute("ia");
 				attribute.InnerText = ia;
 				node.Attributes.Append(attribute);
-				nvieldspNode.AppendChild(node);
+				fieldsNonVisibleNode.AppendChild(node);
 			}
 
-			emailStorage.SaveXml(dirname, doc);
+			emailStorage.SaveXml(fileName, doc);
 			isChanged = false;
 		}
 
@@ -1890,34 +1890,34 @@ namespace Alrorix
             XmlDocument doc = emailStorage.LoadXml(p);
 			if (doc == null)
 				return;
-			XmlNode contactsNode = doc.ChildNodes[1];
-			if (contactsNode.Attributes["tbl_name"] != null)
+			XmlNode mappingNode = doc.ChildNodes[1];
+			if (mappingNode.Attributes["tbl_name"] != null)
 			{
-				tbl.name = contactsNode.Attributes["tbl_name"].InnerText;
+				tbl.name = mappingNode.Attributes["tbl_name"].InnerText;
 			}
-			if (contactsNode.Attributes["original_name"] != null)
+			if (mappingNode.Attributes["original_name"] != null)
 			{
-				tbl.originalMCL = contactsNode.Attributes["original_name"].InnerText;
+				tbl.originalMCL = mappingNode.Attributes["original_name"].InnerText;
 			}
-			if (contactsNode.Attributes["original_name_id"] != null)
+			if (mappingNode.Attributes["original_name_id"] != null)
 			{
-				tbl.originalMCLid = contactsNode.Attributes["original_name_id"].InnerText;
+				tbl.originalMCLid = mappingNode.Attributes["original_name_id"].InnerText;
 			}
-			if (contactsNode.Attributes["original_id"] != null)
+			if (mappingNode.Attributes["original_id"] != null)
 			{
-				tbl.id = contactsNode.Attributes["original_id"].InnerText;
+				tbl.id = mappingNode.Attributes["original_id"].InnerText;
 			}
-			if (contactsNode.Attributes["login"] != null)
+			if (mappingNode.Attributes["login"] != null)
 			{
-				tbl.login = contactsNode.Attributes["login"].InnerText;
+				tbl.login = mappingNode.Attributes["login"].InnerText;
 			}
-			if (contactsNode.Attributes["password"] != null)
+			if (mappingNode.Attributes["password"] != null)
 			{
-				tbl.password = contactsNode.Attributes["password"].InnerText;
+				tbl.password = mappingNode.Attributes["password"].InnerText;
 			}
-			if (contactsNode.Attributes["url"] != null)
+			if (mappingNode.Attributes["url"] != null)
 			{
-				tbl.url = contactsNode.Attributes["url"].InnerText;
+				tbl.url = mappingNode.Attributes["url"].InnerText;
 			}
         }
 
