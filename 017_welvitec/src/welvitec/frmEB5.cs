@@ -71,76 +71,76 @@ public class frmEB5:Form {
 			return;
 		}
 		
-		DataTable dtExcel = ds.Tables[0];
-		tbEB = dtExcel;
+		DataTable dtCsv = ds.Tables[0];
+		tbEB = dtCsv;
 		
 		// Blank lines and lines starting with "- " are ignored. Every other listed column, plus
 		// "Member Of Group" and "END", must exist or the file is rejected.
-		string[] SEB = File.ReadAllLines(Path+@"\AlroRixFields.txt");
-		List<string> EBlist = new List<string>(SEB);
+		string[] fieldLines = File.ReadAllLines(Path+@"\AlroRixFields.txt");
+		List<string> EBlist = new List<string>(fieldLines);
 		EBlist.Add("Member Of Group");
 		EBlist.Add("END");
 		// проверяем какие предопредленных колонки не присутствуют в нашей таблице 
-		string madness ="";
-		foreach(string A in EBlist) {
+		string missingColumns ="";
+		foreach(string fieldLine in EBlist) {
 
-			string tmp = null;
-			if (A.StartsWith("- ")) 
+			string fieldName = null;
+			if (fieldLine.StartsWith("- ")) 
 				continue;
 			 
-			tmp = A;
-			tmp = tmp.Trim();
-			if (string.IsNullOrEmpty(tmp))
+			fieldName = fieldLine;
+			fieldName = fieldName.Trim();
+			if (string.IsNullOrEmpty(fieldName))
 				continue;
 			
-			if (!dtExcel.Columns.Contains(tmp)) {
-				if (madness.Length > 0)
-					madness += ",";
-				madness += tmp;
+			if (!dtCsv.Columns.Contains(fieldName)) {
+				if (missingColumns.Length > 0)
+					missingColumns += ",";
+				missingColumns += fieldName;
 			}
 		}
 		
-		if (madness.Length>0) {
+		if (missingColumns.Length>0) {
 			MessageBox.Show(this, "Invalid CSV file. Please, try to download CSV file again.", "TBL manager");
 			return;
 		}
 		
 		// Adding a new column.
-		DataColumn colObsolete = dtExcel.Columns.Add("Obsolete",typeof(bool));
+		DataColumn colObsolete = dtCsv.Columns.Add("Obsolete",typeof(bool));
 		colObsolete.Caption="Purge";
 		colObsolete.SetOrdinal(0);
-		DataColumn colObsolete0 = dtExcel.Columns.Add("Obsolete0",typeof(bool));
+		DataColumn colObsolete0 = dtCsv.Columns.Add("Obsolete0",typeof(bool));
 		
-		DataColumn colIA_Groups = dtExcel.Columns.Add("IA Groups",typeof(string));
-		DataColumn colFutureGroups = dtExcel.Columns.Add("Future Groups",typeof(string));
-		DataColumn colBadGroups = dtExcel.Columns.Add("Bad Groups",typeof(bool));
+		DataColumn colIA_Groups = dtCsv.Columns.Add("IA Groups",typeof(string));
+		DataColumn colFutureGroups = dtCsv.Columns.Add("Future Groups",typeof(string));
+		DataColumn colBadGroups = dtCsv.Columns.Add("Bad Groups",typeof(bool));
 		colBadGroups.SetOrdinal(1);
-		DataColumn colBadGroups0 = dtExcel.Columns.Add("Bad Groups0",typeof(bool));
+		DataColumn colBadGroups0 = dtCsv.Columns.Add("Bad Groups0",typeof(bool));
 		
 		//удаляем записи не имеющие external id или имеющие group Eng
-		for(int i=0; i<dtExcel.Rows.Count;i++) {
-			if (dtExcel.Rows[i]["External Id"] is DBNull 
-				|| Convert.ToString(dtExcel.Rows[i]["Member Of Group"]) =="English (US)") {
-				dtExcel.Rows.Remove(dtExcel.Rows[i]);
+		for(int i=0; i<dtCsv.Rows.Count;i++) {
+			if (dtCsv.Rows[i]["External Id"] is DBNull 
+				|| Convert.ToString(dtCsv.Rows[i]["Member Of Group"]) =="English (US)") {
+				dtCsv.Rows.Remove(dtCsv.Rows[i]);
 				i--;
 				continue;
 			}
-			dtExcel.Rows[i]["Obsolete"]=true;
-			dtExcel.Rows[i]["Bad Groups"]=false;
+			dtCsv.Rows[i]["Obsolete"]=true;
+			dtCsv.Rows[i]["Bad Groups"]=false;
 		}
 		
 		// Rows sharing an External Id are merged into the first one, joining their groups with
 		// commas; for example "G1" and "G2" on two rows for the same id become one row with
 		// "G1,G2". RemoveAt(i--) keeps the index on the row that moved up.
-		for (int i=1;i<dtExcel.Rows.Count; i++) {
+		for (int i=1;i<dtCsv.Rows.Count; i++) {
 			int j;
 			for(j=0;j<i;j++) {
-				if ((string)dtExcel.Rows[i]["External Id"]==(string)dtExcel.Rows[j]["External Id"])
+				if ((string)dtCsv.Rows[i]["External Id"]==(string)dtCsv.Rows[j]["External Id"])
 					break;
 			}
 			if (j<i) {
-				dtExcel.Rows[j]["Member Of Group"]= Convert.ToString(dtExcel.Rows[j]["Member Of Group"]) + "," + Convert.ToString(dtExcel.Rows[i]["Member Of Group"]);
-				dtExcel.Rows.RemoveAt(i--);
+				dtCsv.Rows[j]["Member Of Group"]= Convert.ToString(dtCsv.Rows[j]["Member Of Group"]) + "," + Convert.ToString(dtCsv.Rows[i]["Member Of Group"]);
+				dtCsv.Rows.RemoveAt(i--);
 			}
 		}
 		// получаем список tasks в хранилке
@@ -229,7 +229,7 @@ public class frmEB5:Form {
 			}
 			
 			// Duplicates were merged above, so at most one row matches.
-			DataRow[] row_select = dtExcel.Select("[External Id]='"+sMember_MemberMCL.Replace("'","''")+"'");
+			DataRow[] row_select = dtCsv.Select("[External Id]='"+sMember_MemberMCL.Replace("'","''")+"'");
 			if (row_select.Length>0) {
 				row_select[0]["IA Groups"] = arGroups;
 				row_select[0]["Future Groups"] = arGroups;
@@ -250,12 +250,12 @@ public class frmEB5:Form {
 		// Obsolete0 and Bad Groups0 keep the computed values before the user edits anything. Row
 		// colouring and "Show Obsolete" use Obsolete0, while "Show Checked" uses the editable
 		// Obsolete.
-		for (int i=0;i<dtExcel.Rows.Count; i++) {
-			dtExcel.Rows[i]["Obsolete0"]= dtExcel.Rows[i]["Obsolete"];
-			dtExcel.Rows[i]["Bad Groups0"]= dtExcel.Rows[i]["Bad Groups"];
+		for (int i=0;i<dtCsv.Rows.Count; i++) {
+			dtCsv.Rows[i]["Obsolete0"]= dtCsv.Rows[i]["Obsolete"];
+			dtCsv.Rows[i]["Bad Groups0"]= dtCsv.Rows[i]["Bad Groups"];
 		}
 		
-		ugCSV.DataSource = (dtExcel).DefaultView;
+		ugCSV.DataSource = (dtCsv).DefaultView;
 		ugCSV.DataBind();
 		
 		
@@ -271,7 +271,7 @@ public class frmEB5:Form {
 		
 		if (are_Bad_Groups) {
 			// Passes a copy, so the dialog cannot change the table bound to the grid.
-			using(frmBadGroups frmBG = new frmBadGroups(dtExcel.Copy(), tblFileName)) {
+			using(frmBadGroups frmBG = new frmBadGroups(dtCsv.Copy(), tblFileName)) {
 				frmBG.ShowDialog();	
 			}
 		}
@@ -463,7 +463,7 @@ public class frmEB5:Form {
 		dt.Columns.Add("Value");
 		
 		for(int i=0; i<e.Cell.Row.Cells.Count; i++) {
-			string caption = (string)e.Cell.Row.Cells[i].Column.Header.Caption;
+			string caption = e.Cell.Row.Cells[i].Column.Header.Caption;
 			// Internal flag columns are left out of the detail view.
 			if (caption=="Purge" || caption=="Obsolete0" || caption=="Obsolete" || caption=="Action" || caption=="END")
 				continue;
@@ -570,7 +570,7 @@ public class frmEB5:Form {
 		this.btLoadFile.Name = "btLoadFile";
 		this.btLoadFile.Size = new System.Drawing.Size(98, 23);
 		this.btLoadFile.TabIndex = 38;
-		this.btLoadFile.Text = "Load CVS file";
+		this.btLoadFile.Text = "Load CSV file";
 		this.btLoadFile.UseVisualStyleBackColor = true;
 		this.btLoadFile.Click += new System.EventHandler(this.btLoadFile_Click);
 		// 

@@ -157,7 +157,7 @@ namespace Enterprise.Tests.MappingTool
             {
                 Edit(SaveTbl("Sales"), new FormScript()
                     .On<fMDIForm>(Loaded, f => Toolbar(f, f.fMain.fResult, "View EB Contacts"))
-                    .On<frmEB5>(f => FormScript.Click(f, "Load CVS file"))
+                    .On<frmEB5>(f => FormScript.Click(f, "Load CSV file"))
                     .File(export)
                     .On<frmEB5>(f =>
                     {

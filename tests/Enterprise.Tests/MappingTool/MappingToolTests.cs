@@ -282,7 +282,7 @@ namespace Enterprise.Tests.MappingTool
             {
                 Edit(tbl, new FormScript()
                     .On<fMDIForm>(Loaded, f => Toolbar(f, f.fMain.fResult, "View EB Contacts"))
-                    .On<frmEB5>(f => FormScript.Click(f, "Load CVS file"))
+                    .On<frmEB5>(f => FormScript.Click(f, "Load CSV file"))
                     .File(export)
                     .On<frmEB5>(f =>
                     {
@@ -311,7 +311,7 @@ namespace Enterprise.Tests.MappingTool
             {
                 Edit(tbl, new FormScript()
                     .On<fMDIForm>(Loaded, f => Toolbar(f, f.fMain.fResult, "View EB Contacts"))
-                    .On<frmEB5>(f => FormScript.Click(f, "Load CVS file"))
+                    .On<frmEB5>(f => FormScript.Click(f, "Load CSV file"))
                     .File(export)
                     .On<frmBadGroups>(f =>
                     {
