@@ -70,9 +70,9 @@ namespace Alrorix {
                     // The source field text maps to a target field, and a rename of that target,
                     // if any, replaces it for display.
                     if (parentForm.main.mappedFields.ContainsKey(uiElementText.Text)) {
-                        string mappedField = (string)parentForm.main.mappedFields[uiElementText.Text];
+                        string mappedField = parentForm.main.mappedFields[uiElementText.Text];
                         if (parentForm.main.renamedFields.ContainsKey(mappedField))
-                            mappedField = (string)parentForm.main.renamedFields[mappedField];
+                            mappedField = parentForm.main.renamedFields[mappedField];
 
                         TextUIElement uiElementTextMapped = new TextUIElement(parent, mappedField);
                         uiElementTextMapped.BorderSides = Border3DSide.Bottom | Border3DSide.Top;

@@ -41,7 +41,7 @@ namespace Alrorix
 			this.ugResult.DisplayLayout.Override.CellClickAction = CellClickAction.EditAndSelectText;
 			this.pnControl.Dock = DockStyle.Top;
 			this.pnControl.Height = 61;
-			this.ubDelete = AddButton("Delete All", 12, new EventHandler(this.ultraButton1_Click));
+			this.ubDelete = AddButton("Delete All", 12, new EventHandler(this.ubDelete_Click));
 			this.btRunExport = AddButton("Run Now", 102, new EventHandler(this.btLoadEBData_Click));
 			this.btExportLog = AddButton("View Log", 192, new EventHandler(this.btExportLog_Click));
 			this.btSheduler = AddButton("Scheduler", 282, new EventHandler(this.btSheduler_Click));
@@ -95,7 +95,7 @@ namespace Alrorix
 		/// Delete All: the service deletes every member of the TBL from Alrorix on a thread, and its
 		/// progress is polled; clicking again while it runs asks to stop it.
 		/// </summary>
-		public void ultraButton1_Click(object sender, EventArgs e)
+		public void ubDelete_Click(object sender, EventArgs e)
 		{
 			if (tmDelete.Enabled)
 			{

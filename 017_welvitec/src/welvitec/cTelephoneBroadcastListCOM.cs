@@ -25,7 +25,7 @@ namespace welvitec
 
         public TelephoneBroadcastList createTBL(string mclName, string mclId)
         {
-            TelephoneBroadcastListEx res_tlb = new TelephoneBroadcastListEx();
+            TelephoneBroadcastListEx res_tbl = new TelephoneBroadcastListEx();
             try
             {
 				if (!fMDIForm.isFirstInstance())
@@ -34,41 +34,41 @@ namespace welvitec
 					return null;
 				}
 
-				welvitec.Logging.Logger.SetLogParams(res_tlb.LogName);
+				welvitec.Logging.Logger.SetLogParams(res_tbl.LogName);
 				welvitec.Logging.Logger.WriteText("Start createTBL", welvitec.Logging.Logger.InfoImportance.Medium);
 
-                if (!ExistXmlFiles(res_tlb.XmlFolderName))
+                if (!ExistXmlFiles(res_tbl.XmlFolderName))
                     return null;
 
 				// get MCL
                 EmailStorage es = EmailStorage.GetInstance();
-                res_tlb.originalMCL = mclName;
-                res_tlb.originalMCLid = mclId;
-                res_tlb.name = mclName;
+                res_tbl.originalMCL = mclName;
+                res_tbl.originalMCLid = mclId;
+                res_tbl.name = mclName;
 				// try to find TBL id for the mcl
                 string newId = System.Guid.NewGuid().ToString();
-                res_tlb.id = newId;
-                string oldGuid = es.FindGuidForMCL_ID(res_tlb.originalMCLid);
+                res_tbl.id = newId;
+                string oldGuid = es.FindGuidForMCL_ID(res_tbl.originalMCLid);
                 // A saved id is reused only when its XML still loads; then the mapping editor
                 // opens and the caller gets null. Otherwise the new id is kept.
                 if (oldGuid != null)
                 {
-                    res_tlb.id = oldGuid;
+                    res_tbl.id = oldGuid;
                     // check saved xml
-                    XmlDocument xml = es.LoadXml(res_tlb.FileName);
+                    XmlDocument xml = es.LoadXml(res_tbl.FileName);
                     if (xml != null)
                     {
                         // existening id
-                        ShowProp(res_tlb);
+                        ShowProp(res_tbl);
                         return null;
                     }
                     else
                     {
-                        res_tlb.id = newId;
+                        res_tbl.id = newId;
                     }
                 }
 
-				return StartWizard(res_tlb);
+				return StartWizard(res_tbl);
             }
 			catch(Exception exc)
             {
@@ -84,7 +84,7 @@ namespace welvitec
 
 			// Reached only after an exception, so the caller gets the partly filled list rather
 			// than null.
-			return res_tlb;
+			return res_tbl;
         }
 
 		public TelephoneBroadcastList modifyTBL(TelephoneBroadcastList tbl0)
@@ -299,11 +299,11 @@ namespace welvitec
 		public int day_type = 0;
 
         public TelephoneBroadcastListEx() { ; }
-		public TelephoneBroadcastListEx(TelephoneBroadcastList _tlb)
+		public TelephoneBroadcastListEx(TelephoneBroadcastList _tbl)
 		{
-			name = _tlb.name;
-			id = _tlb.id;
-			provider = _tlb.provider;
+			name = _tbl.name;
+			id = _tbl.id;
+			provider = _tbl.provider;
 		}
 
         public string XmlFolderName

@@ -100,7 +100,7 @@ namespace welvitec
         ubSingle.Click += fMain.mapping.ubSingle_Click;
         btSaveMapping.Click += fMain.mapping.btSaveMapping_Click;
 
-        ubDelete.Click += fMain.fResult.ultraButton1_Click;
+        ubDelete.Click += fMain.fResult.ubDelete_Click;
         btRunExport.Click += fMain.fResult.btLoadEBData_Click;
         btExportLog.Click += fMain.fResult.btExportLog_Click;
         btSheduler.Click += fMain.fResult.btSheduler_Click;

@@ -246,10 +246,8 @@ namespace welvitec
 		/// </summary>
 		private void SetListValue(string ia, string eb)
 		{
-			string sor = eb;
-			List<string> member_EB = new List<string>(sor.Split(','));
-			sor = ia;
-			List<string> member_IA = new List<string>(sor.Split(','));
+			List<string> member_EB = new List<string>(eb.Split(','));
+			List<string> member_IA = new List<string>(ia.Split(','));
 		
 			clbGroups.Items.Clear();
 
