@@ -94,7 +94,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
                         SelfUpdateServicePort = _ecoConfig.SelfUpdateServicePort;
                     }
                     else
-                        ReseltAll();
+                        ResetAll();
                 }
                 RaisePropertyChanged("UseLocal");
             }
@@ -122,7 +122,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             return value;
         }
 
-        private void ReseltAll()
+        private void ResetAll()
         {
             _selfUpdateService.Reset();
             RaisePropertyChanged("ECOServiceHost");
@@ -137,7 +137,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
         {
             // Restores the loaded endpoint first. Reapplying the initial mode may then overwrite
             // it with current platform values.
-            ReseltAll();
+            ResetAll();
             UseLocal = _initialUseLocal;
         }
 

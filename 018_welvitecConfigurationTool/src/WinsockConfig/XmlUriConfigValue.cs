@@ -57,8 +57,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
                         _uriBuilder.Host = value;
                         if (_node != null)
                         {
-                            string newValue = _uriBuilder.ToString();                            
-                            _node.SetValue(newValue);
+                            _node.SetValue(_uriBuilder.ToString());
                         }
                     }
                 }
