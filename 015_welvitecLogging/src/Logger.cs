@@ -74,12 +74,12 @@ namespace welvitec.Logging
             if (string.IsNullOrEmpty(_sourceName))
             {
                 // If the setting is empty, a second lookup is made under the lowercase key.
-                _sourceName = ConfigurationManager.AppSettings["eventlogsourcename"] as String;
+                _sourceName = ConfigurationManager.AppSettings["eventlogsourcename"];
             }
 
             if (string.IsNullOrEmpty(_sourceType))
             {
-                _sourceType = ConfigurationManager.AppSettings["eventlogsourcetype"] as String;
+                _sourceType = ConfigurationManager.AppSettings["eventlogsourcetype"];
             }
 
 
@@ -411,26 +411,26 @@ namespace welvitec.Logging
         private static String GetEntryGeneralInfo()
         {
 
-            String tmptime = DateTime.Now + ":" + Thread.CurrentThread.Name + " thread";
-            String CurTime;
+            String prefix = DateTime.Now + ":" + Thread.CurrentThread.Name + " thread";
+            String paddedPrefix;
             try
             {
                 // The prefix is padded with spaces to 43 characters so message text lines up in
                 // the file. For example, a 30-character prefix gets 13 spaces. The space literal
                 // must stay at least 43 characters long for Substring.
-                if (tmptime.Length < 43)
-                    CurTime = tmptime + "                                                    ".Substring(0, 43 - tmptime.Length);
+                if (prefix.Length < 43)
+                    paddedPrefix = prefix + "                                                    ".Substring(0, 43 - prefix.Length);
                 else
-                    CurTime = tmptime;
+                    paddedPrefix = prefix;
             }
             catch (Exception e)
             {
                 if (myLog != null)
                     myLog.WriteEntry("Logger.GetEntryGeneralInfo - " + e.Message, EventLogEntryType.Error);
-                CurTime = tmptime;
+                paddedPrefix = prefix;
             }
 
-            return CurTime;
+            return paddedPrefix;
         }
         private static void DoTryingToWriteText(Object Text)
         {
