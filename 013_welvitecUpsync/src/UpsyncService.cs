@@ -309,7 +309,7 @@ namespace welvitec.Upsync
 
         protected override bool OnPowerEvent( PowerBroadcastStatus powerStatus )
         {
-            // I know PBT_SUSPEND fires. Wasn't able to locate the others in the ServicesBase class
+            // I know PBT_SUSPEND fires. Wasn't able to locate the others in the ServiceBase class
             return base.OnPowerEvent( powerStatus );
         }
 

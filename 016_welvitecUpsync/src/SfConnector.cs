@@ -398,16 +398,16 @@ namespace welvitec.Upsync
                             continue;
                     }
 
-                    var newValue = GetEntityFieldValue(field.SourceFieldName, exContact);
+                    var sourceProperty = GetEntityProperty(field.SourceFieldName, exContact);
                     // A source property that does not exist on ExchangeContact is skipped
                     // silently, not treated as an error.
-                    if (newValue == null)
+                    if (sourceProperty == null)
                     {
                         continue;
                     }
 
                     var targetValueIndex = GetSfFieldIndex(field.TargetFieldName, sfContact.Any);
-                    var newString = Convert.ToString(newValue.GetValue(exContact, null));
+                    var newString = Convert.ToString(sourceProperty.GetValue(exContact, null));
                     // If the target field was not returned, targetValueIndex is -1 and indexing
                     // throws. The catch below then logs the error and the contact is skipped
                     // without a status change.
@@ -519,7 +519,7 @@ namespace welvitec.Upsync
             return fields[ix].InnerText;
         }
 
-        private PropertyInfo GetEntityFieldValue(string fieldName, ExchangeContact exContact)
+        private PropertyInfo GetEntityProperty(string fieldName, ExchangeContact exContact)
         {
             return exContact.GetType().GetProperty(fieldName);
         }
@@ -544,12 +544,12 @@ namespace welvitec.Upsync
 
             foreach (var field in _mappedFields)
             {
-                var newValue = GetEntityFieldValue(field.SourceFieldName, exContact);
-                if (newValue != null)
+                var sourceProperty = GetEntityProperty(field.SourceFieldName, exContact);
+                if (sourceProperty != null)
                 {
                     // Empty values are left out of a new record entirely instead of being sent as
                     // blanks.
-                    var newString = Convert.ToString(newValue.GetValue(exContact, null)).Trim();
+                    var newString = Convert.ToString(sourceProperty.GetValue(exContact, null)).Trim();
                     if (!string.IsNullOrEmpty(newString))
                     {
                         // add to committed changes
