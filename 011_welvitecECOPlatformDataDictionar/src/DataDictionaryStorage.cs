@@ -1079,7 +1079,7 @@ namespace welvitec.ECOPlatform.DataDictionary
             // and the loop goes on.
             foreach (var storageItem in tragetStorageItems)
             {
-                var transactionState = false;
+                var transactionFailed = false;
                 try
                 {
                     BeginTransaction(storageItem);
@@ -1090,11 +1090,11 @@ namespace welvitec.ECOPlatform.DataDictionary
                     Tracer.TraceException(new Exception("Can't sort contacts of [" + storageItem.DisplayStorageName + "] DataDictionary Storage", ex));
                     // The flag is true on failure. The finally block commits on success and rolls
                     // back on failure.
-                    transactionState = true;
+                    transactionFailed = true;
                 }
                 finally
                 {
-                    if (!transactionState)
+                    if (!transactionFailed)
                         Commit();
                     else
                         Rollback();
@@ -1320,7 +1320,7 @@ namespace welvitec.ECOPlatform.DataDictionary
 
                 var resultValue = contact.Fields.ExecUpgradeableRead(() =>
                 {
-                    bool transactionState = false;
+                    bool transactionFailed = false;
                     bool needReMerge = false;
                     try
                     {
@@ -1400,11 +1400,11 @@ namespace welvitec.ECOPlatform.DataDictionary
                         Tracer.TraceException(ex);
                         // Any failure outside the per-field handling marks the transaction for
                         // rollback. The exception is traced, not rethrown.
-                        transactionState = true;
+                        transactionFailed = true;
                     }
                     finally
                     {
-                        if (!transactionState)
+                        if (!transactionFailed)
                             Commit();
                         else
                             Rollback();
@@ -1674,7 +1674,7 @@ namespace welvitec.ECOPlatform.DataDictionary
                     return false;
                 }
 
-                bool transactionState = false;
+                bool transactionFailed = false;
                 try
                 {
                     BeginTransaction(targetStorageItem);
@@ -1690,11 +1690,11 @@ namespace welvitec.ECOPlatform.DataDictionary
                 catch (Exception ex)
                 {
                     Tracer.TraceException(ex);
-                    transactionState = true;
+                    transactionFailed = true;
                 }
                 finally
                 {
-                    if (!transactionState)
+                    if (!transactionFailed)
                         Commit();
                     else
                         Rollback();

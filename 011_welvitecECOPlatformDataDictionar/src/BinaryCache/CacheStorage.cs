@@ -607,8 +607,8 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                                 // Replacing swaps in the freshly loaded object, so its contacts
                                 // must be reloaded. A null return means nothing was replaced, and
                                 // the reload is cancelled.
-                                var replacedACS = _acsCache.InsertOrReplaceItem(acsItem);
-                                if (replacedACS != null)
+                                var insertResult = _acsCache.InsertOrReplaceItem(acsItem);
+                                if (insertResult != null)
                                     Diagnostics.Tracer.TraceMessage("[" + acsItem.DisplayStorageName + "] ACS was updated into cache", Diagnostics.EntryType.Information);
                                 else
                                 {
@@ -745,8 +745,8 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
 
                         if (isItemUpdateRequired)
                         {
-                            var replacedBes = _besCache.InsertOrReplaceItem(besItem);
-                            if (replacedBes != null)
+                            var insertResult = _besCache.InsertOrReplaceItem(besItem);
+                            if (insertResult != null)
                                 Diagnostics.Tracer.TraceMessage("[" + besItem.Name + "] BES was updated into cache", Diagnostics.EntryType.Information);
                             else
                             {
@@ -1451,8 +1451,8 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                 {
                     // The new merged item replaces the old one whole under the write lock, so
                     // readers see either the old set or the new one.
-                    var mergedStorageItem = _mergedCache.InsertOrReplaceItem(mergedStorageContacts);
-                    if (mergedStorageItem != null)
+                    var insertResult = _mergedCache.InsertOrReplaceItem(mergedStorageContacts);
+                    if (insertResult != null)
                         Diagnostics.Tracer.TraceMessage("[" + mergedStorageContacts.Name
                             + "] Storage was updated into cache", Diagnostics.EntryType.Information);
                     else
@@ -1587,8 +1587,8 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                     // The ACS is inserted or replaced, then every cached ACS gets its trust
                     // ranking from Exchange again, because adding one can shift the others'
                     // positions.
-                    var newInsertedItem = _acsCache.InsertOrReplaceItem(addedACS, true);
-                    if (newInsertedItem == null)
+                    var insertResult = _acsCache.InsertOrReplaceItem(addedACS, true);
+                    if (insertResult == null)
                         return null;
 
                     Diagnostics.Tracer.TraceMessage("ACSs trust ranking before: " + 
@@ -1618,7 +1618,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                     Diagnostics.Tracer.TraceMessage("ACSs trust ranking after: " + 
                         _acsCache.CacheDump.Select(item => item.Name+"{"+item.TrustRanking.ToString()+"}")
                         .Join(", "), Diagnostics.EntryType.Information);
-                    return (StorageAlternateContactSource)addedACS;
+                    return addedACS;
                 });
             }
             else if ((contractItem.Type & _besCache.GroupType) > 0)
@@ -1628,14 +1628,14 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
 
                 return _besCache.ExecWrite(delegate
                 {
-                    var newInsertedItem = _besCache.InsertOrReplaceItem(addedBES, true);
-                    if (newInsertedItem == null)
+                    var insertResult = _besCache.InsertOrReplaceItem(addedBES, true);
+                    if (insertResult == null)
                         return null;
 
                     _besCache.Sort();
                     Binary.Save(Binary.CreatePathFromStorageName(addedBES.Name), addedBES);
                     Binary.Save(DataDictionaryContainer.eData.BinaryCacheBesListFilePath, _besCache.CacheDumpWithoutContacts);
-                    return (StorageBlackberryServerConnector)addedBES;
+                    return addedBES;
                 });
             }
 

@@ -142,30 +142,30 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 		internal Dictionary<string, ExchangeValue> GetProperties(IEnumerable<ExchangeField> propertys)
 		{
 			Dictionary<string, ExchangeValue> retVal = new Dictionary<string, ExchangeValue>();
-			foreach (var itemPair in propertys)
+			foreach (var field in propertys)
 			{
-				switch (itemPair.ValueType)
+				switch (field.ValueType)
 				{
 					case RDOPropType.PT_LONG:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<int>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0))).Value));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<NullableClass<int>>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0))).Value));
 						break;
 					case RDOPropType.PT_I8:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<long>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0L))).Value));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<NullableClass<long>>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, 0L))).Value));
 						break;
 					case RDOPropType.PT_BOOLEAN:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<bool>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, false))).Value));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<NullableClass<bool>>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, false))).Value));
 						break;
 					case RDOPropType.PT_STRING8:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<String>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(exchangeValue))));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<String>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(exchangeValue))));
 						break;
 					case RDOPropType.PT_SYSTIME:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<NullableClass<DateTime>>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, DateTime.MinValue))).Value));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<NullableClass<DateTime>>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, DateTime.MinValue))).Value));
 						break;
 					case RDOPropType.PT_MV_UNICODE:
-						retVal.Add(itemPair.FieldName, new ExchangeValue(GetFieldValue<String[]>(itemPair.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, (String[])null), (String)null))));
+						retVal.Add(field.FieldName, new ExchangeValue(GetFieldValue<String[]>(field.FieldName, exchangeValue => new ExchangeCachedFieldValue(ExchangeProviderBase.ConvertValueTo(exchangeValue, (String[])null), (String)null))));
 						break;
 					default:
-						throw new Exception("[" + itemPair.ValueType + "] type of Exchange property is unknown");
+						throw new Exception("[" + field.ValueType + "] type of Exchange property is unknown");
 				}
 			}
 			return retVal;

@@ -538,21 +538,21 @@ namespace welvitec.ECOPlatform.DataDictionary.Exchange
 			}
 			else
 			{
-				AcsTrustRanking acsTrustRanking2 = TrustRankingOrder[acsname];
-				if (acsTrustRanking2 == null)
+				AcsTrustRanking oldNameTrustRanking = TrustRankingOrder[acsname];
+				if (oldNameTrustRanking == null)
 				{
 					throw new Exception("Can't determine current Trust Ranking of [" + acsname + "] ACS");
 				}
 				if (acsname != acs.Name)
 				{
-					acsTrustRanking2.SetName(acs.Name);
+					oldNameTrustRanking.SetName(acs.Name);
 				}
 				// If the index is unchanged, the order is saved only to persist a rename.
 				// Otherwise Update moves the entry, and the new index is read back under the new
 				// name.
-				if (acsTrustRanking2.Index == acs.TrustRanking)
+				if (oldNameTrustRanking.Index == acs.TrustRanking)
 				{
-					trustRanking = acsTrustRanking2.Index;
+					trustRanking = oldNameTrustRanking.Index;
 					if (acsname != acs.Name)
 					{
 						TrustRankingOrder.Save();

@@ -15,9 +15,9 @@ namespace welvitec.ECOPlatform.DataDictionary.Merge
         {
             var emails = new List<string> { contact.Email1, contact.Email2, contact.Email3 };
 
-            var emails2 = emails.Where(w => !string.IsNullOrEmpty(w)).ToList();
+            var nonEmptyEmails = emails.Where(w => !string.IsNullOrEmpty(w)).ToList();
 
-            var mergedContacts = emails2.Where(_mapping.ContainsKey).
+            var mergedContacts = nonEmptyEmails.Where(_mapping.ContainsKey).
                                          SelectMany(email => _mapping[email].SourceContacts).
                                          ToSet();
 

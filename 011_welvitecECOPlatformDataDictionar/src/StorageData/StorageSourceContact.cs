@@ -207,19 +207,19 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 
 			ExecWrite(() =>
 			{
-				StorageSourceContact cMy = this.FirstOrDefault(item => item.PrimaryKey == contact.PrimaryKey);
-				if (cMy == null)
+				StorageSourceContact existingContact = this.FirstOrDefault(item => item.PrimaryKey == contact.PrimaryKey);
+				if (existingContact == null)
 					Add(contact);
 				else
 				{
 					// An existing contact is replaced only by a strictly newer one; an equal or
 					// older time keeps the stored contact. Contacts with no parseable date count
 					// as DateTime.MinValue.
-					if (contact.ModificationTime > cMy.ModificationTime)
+					if (contact.ModificationTime > existingContact.ModificationTime)
 					{
 						// Remove then Add moves the replacement to the end of the collection
 						// rather than keeping the old position.
-						Remove(cMy);
+						Remove(existingContact);
 						Add(contact);
 					}
 				}
@@ -237,9 +237,9 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 
 			ExecWrite(() =>
 			{
-				StorageSourceContact cMy = this.FirstOrDefault(item => item.PrimaryKey == contact.PrimaryKey);
-				if (cMy != null)
-					Remove(cMy);
+				StorageSourceContact existingContact = this.FirstOrDefault(item => item.PrimaryKey == contact.PrimaryKey);
+				if (existingContact != null)
+					Remove(existingContact);
 			});
 		}
 		#endregion
