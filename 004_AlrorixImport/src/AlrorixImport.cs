@@ -387,7 +387,8 @@ namespace AlrorixImport
                 int ce = 0;
                 int j = 0;
                 int cur = 0;
-                int total = ds.Tables["SourceMCL"].Select("ISNULL(SMTP,'') <> '' OR ISNULL(PIN,'') <> '' OR ISNULL(MobilePhone,'') <> ''").Length;
+                string mcl_filter = "MCLID LIKE '*{" + MCLid + "}*'"; // the members of the TBL's MCL, as in LoadEBData
+                int total = ds.Tables["SourceMCL"].Select(mcl_filter + " AND (ISNULL(SMTP,'') <> '' OR ISNULL(PIN,'') <> '' OR ISNULL(MobilePhone,'') <> '')").Length;
                 if (export_ind >= 0)
                     lock (export_cur)
                     {
@@ -395,7 +396,7 @@ namespace AlrorixImport
                         export_max[export_ind] = total;
                     }
 
-                foreach (DataRow dr in ds.Tables["SourceMCL"].Rows)
+                foreach (DataRow dr in ds.Tables["SourceMCL"].Select(mcl_filter))
                 {
                     // add delete command for this contact
                     string id = Get(dr, "MCLID");

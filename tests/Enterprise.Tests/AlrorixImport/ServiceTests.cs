@@ -204,14 +204,16 @@ namespace Enterprise.Tests.AlrorixImport
         }
 
         [Fact]
-        public void S7_DeleteMembersDeletesEveryContactWithAnIdAndReachesItsMax()
+        public void S7_DeleteMembersDeletesOnlyTheMembersOfTheTblsMclAndReachesItsMax()
         {
-            LoadEBData("sales", out string errors);
+            LoadEBData("support", out string errors);
+            LoadEBData("sales", out errors);
             int index = _client.DeleteMembers("sales");
             int cur = 0, max = 0;
             AlrorixService.Wait(() => { _client.GetProgress(index, false, out cur, out max, out errors); return max > 0 && cur == max; }, "the progress to reach its max");
-            Assert.Equal(5, max);
-            AlrorixService.Wait(() => _alrorix.Members.Count == 0, "the members to go");
+            Assert.Equal(4, max);
+            Assert.Equal("", errors);
+            Assert.Equal(new[] { "carla.diaz@example.test" }, _alrorix.Members.Keys);
         }
 
         [Fact]

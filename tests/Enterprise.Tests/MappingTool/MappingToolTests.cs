@@ -244,8 +244,7 @@ namespace Enterprise.Tests.MappingTool
                     Toolbar(f, main.fResult, "Delete All");
                 })
                 .Message("Do you want to delete all members of 'Sales list' from Alrorix?", "Yes")
-                .Message("Errors=1 Succeeded=4", "OK")
-                .When("the deletion", () => main.fResult.usbStatus.Text == "Deleting 5 of 5" && Alrorix.Members.Count == 0,
+                .When("the deletion", () => main.fResult.usbStatus.Text == "Deleting 4 of 4" && Alrorix.Members.Count == 0,
                     () => Toolbar((fMDIForm)main.MdiParent, main.fResult, "Scheduler"))
                 .On<frmProperties>(f =>
                 {
