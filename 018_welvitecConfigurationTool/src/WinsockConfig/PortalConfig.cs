@@ -61,7 +61,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             }
             else
                 UseLocal = null;
-            // Captured after UseLocal is set, so Reset restores the mode the file had on load.
+            // Captured after UseLocal is set, so Reset restores the mode of the last load or save.
             _initialUseLocal = UseLocal;
         }
 
@@ -180,6 +180,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             // Rebuilding from the same XML nodes makes the current values the new Reset baseline
             // before the file is written.
             _portalService = new XmlUriConfigValue(_portalService);
+            _initialUseLocal = UseLocal;
             base.Save();
         }
 

@@ -49,7 +49,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             }
             else
                 UseLocal = null;
-            // Recorded after the initial UseLocal assignment, so Reset returns to the loaded mode.
+            // Recorded after the initial UseLocal assignment, so Reset returns to the mode of the last load or save.
             _initialUseLocal = UseLocal;
         }
 
@@ -148,6 +148,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             _selfUpdateService = new XmlUriConfigValue(_selfUpdateService);
             // The endpoint is rebuilt from its node first, so the values being saved become the
             // Reset baseline.
+            _initialUseLocal = UseLocal;
             base.Save();
         }
 

@@ -83,7 +83,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             }
             else
                 UseLocal = null;
-            // Captured after UseLocal is applied, so Reset returns to the loaded mode.
+            // Captured after UseLocal is applied, so Reset returns to the mode of the last load or save.
             _initialUseLocal = UseLocal;
         }
 
@@ -278,6 +278,7 @@ namespace welvitec.ConfigurationTool.WinsockConfig
             _portalService = new XmlUriConfigValue(_portalService);
             _unifiedContactManagerService = new XmlUriConfigValue(_unifiedContactManagerService);
             _mobileDeviceManagerService = new XmlUriConfigValue(_mobileDeviceManagerService);
+            _initialUseLocal = UseLocal;
             base.Save();
         }
 

@@ -245,6 +245,25 @@ namespace Enterprise.Tests.ConfigurationTool
         }
 
         [Fact]
+        public void J6_ResetAfterASaveKeepsTheSavedModeAndEndpoint()
+        {
+            using (MainForm form = Open())
+            {
+                Find<CheckBox>(form, "Portal_UseLocal").Checked = false;
+                Type(form, "Portal_ECOServiceHost", "portal-r4");
+                SetPort(form, "Portal_PortalServicePort", 9305);
+                Press(form, "btnSave");
+
+                Press(form, "btnReset");
+                Assert.Equal(CheckState.Unchecked, Find<CheckBox>(form, "Portal_UseLocal").CheckState);
+                Assert.Equal("portal-r4", Find<TextBox>(form, "Portal_ECOServiceHost").Text);
+                Press(form, "btnSave");
+            }
+
+            Assert.Equal("net.tcp://portal-r4:9305/PortalService", Read(PathOf("EcoService.config"), Endpoint("PortalService")));
+        }
+
+        [Fact]
         public void J7_ALocalClientPageFollowsAPlatformPortEdit()
         {
             using (MainForm form = Open())
