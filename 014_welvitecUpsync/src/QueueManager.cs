@@ -193,6 +193,7 @@ namespace welvitec.Upsync
             if (wait)
                 foreach (Thread worker in _workers)
                     worker.Join();
+            _workers = null;
         }
 
         /// <summary>

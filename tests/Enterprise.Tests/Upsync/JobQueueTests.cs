@@ -98,6 +98,24 @@ namespace Enterprise.Tests.Upsync
         }
 
         [Fact]
+        public void U9_AJobQueuedAfterClearQueueRuns()
+        {
+            using (CountdownEvent done = new CountdownEvent(1))
+            {
+                CountingJob before = new CountingJob { Name = "before the clear" };
+                before.OnCompleted += (s, e) => Queue().RemoveActive(e.Job);
+                Queue().QueueItem(before);
+                Queue().ClearQueue(true);
+                Assert.Equal(1, before.Runs);
+
+                CountingJob after = new CountingJob { Name = "after the clear" };
+                after.OnCompleted += (s, e) => { Queue().RemoveActive(e.Job); done.Signal(); };
+                Queue().QueueItem(after);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the job queued after ClearQueue did not run");
+            }
+        }
+
+        [Fact]
         public void C11_AHandlerThatThrowsDoesNotStopTheWorker()
         {
             using (CountdownEvent done = new CountdownEvent(2))
