@@ -69,6 +69,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
         private static BinaryManager _instance = null;
 
         private DataDictionaryBaseCollection<BinaryEvent> _manageBinaryEvents = new DataDictionaryBaseCollection<BinaryEvent>();
+        private long _lastEventID;
 
         private BinaryManager()
         {
@@ -82,10 +83,10 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
         {
             var eventData = _manageBinaryEvents.ExecWrite(() =>
                 {
-                    // The key is the current UTC file time and becomes this caller's ticket ID;
+                    // The key is one more than the last ticket ID, so no two callers share one;
                     // the handles gathered are those of every caller already queued or working on
                     // the same path, compared case-insensitively.
-                    KeyValuePair<long, EventWaitHandle[]> result = new KeyValuePair<long, EventWaitHandle[]>(DateTime.UtcNow.ToFileTimeUtc(), (from BinaryEvent item
+                    KeyValuePair<long, EventWaitHandle[]> result = new KeyValuePair<long, EventWaitHandle[]>(++_lastEventID, (from BinaryEvent item
                                                                                                      in (from BinaryEvent item
                                                                                                           in _manageBinaryEvents
                                                                                                           where String.Compare(item.FilePath, filePath, true) == 0
@@ -122,8 +123,7 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                 //remove event with file and report that event was removed
                 BinaryEvent file = _manageBinaryEvents.ExecWrite(() =>
                     {
-                        // Looks the entry up by ID only, so two callers that got the same
-                        // file-time value would both match the first such entry.
+                        // Ticket IDs are unique, so the ID finds this caller's own entry.
                         BinaryEvent result = (from BinaryEvent item
                                              in _manageBinaryEvents
                                              where item.ID == eventData.Key
