@@ -53,8 +53,8 @@ namespace welvitec.ECOPlatform.DataDictionary.BinaryCache
                         try
                         {
                             var referenceXmlEPS = LoadReferenceXmlEPSStorage();
-                            var referenceXmlMCL = LoadReferenceXmlMCLStorage();
                             if (referenceXmlEPS != null) arrLoadedRefInfo.Add(referenceXmlEPS);
+                            var referenceXmlMCL = LoadReferenceXmlMCLStorage();
                             if (referenceXmlMCL != null) arrLoadedRefInfo.Add(referenceXmlMCL);
                         }
                         catch (ThreadAbortException) { throw; }
