@@ -75,9 +75,15 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 		[JsonIgnore]
 		int IParent.StorageTrustRanking
 		{
-			// Trust comes from the source storage of the entry, unlike the merged collections,
-			// which throw.
-			get { return SourceContact.Parent.StorageTrustRanking; }
+			// Trust comes from the source storage of the entry, found by type and name, unlike the
+			// merged collections, which throw. A BES connector has no ranking of its own; its
+			// services all share the BES one.
+			get
+			{
+				return (StorageType & DataDictionaryItemType.AllBES) > 0
+					? DataDictionaryContainer.eData.BESsPhoneNumberTrustRanking
+					: ((IParent)DataDictionaryContainer.Instance.GetStorageItem(StorageType, StorageName, false)).StorageTrustRanking;
+			}
 		}
 
 		#endregion

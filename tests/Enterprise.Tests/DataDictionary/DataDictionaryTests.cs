@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Enterprise.Tests.Core;
 using welvitec.Core.Common;
 using welvitec.ECOPlatform.Core.Communication.Contracts.Common;
@@ -119,6 +120,12 @@ namespace Enterprise.Tests.DataDictionary
             // Partners (rank 10) wins over Suppliers (rank 11); company comes from Suppliers only.
             Assert.Equal(new[] { "Anna", "Young", "Supplies Inc" }, new[] { "firstName", "lastName", "company" }.Select(c => Value(anna, merged.Columns, c)));
             Assert.Equal(new[] { "Partners", "Suppliers" }, anna.OriginalContacts.Select(o => o.StorageName).OrderBy(n => n));
+            // read on a thread of its own, where Mono reports a runaway recursion as an exception
+            object rankings = null;
+            Thread read = new Thread(() => { try { rankings = anna.OriginalContacts.OrderBy(o => o.StorageName).Select(o => ((IParent)o).StorageTrustRanking).ToArray(); } catch (Exception e) { rankings = e.GetType().Name; } });
+            read.Start();
+            read.Join();
+            Assert.Equal(new[] { 10, 11 }, rankings);
             // Max has no e-mail: a merged contact of his own.
             Assert.Single(merged.Contacts, c => Value(c, merged.Columns, "lastName") == "Miller");
         }
