@@ -340,12 +340,12 @@ namespace welvitec.ECOPlatform.DataDictionary.StorageData
 		}
 
 		/// <summary>
-		/// Matching uses Contains on the MCL ID field, so a contact whose field lists several
-		/// categories joins each of them, and an id that is a substring of another id also matches.
+		/// Matching looks for the braced id in the MCL ID field, so a contact whose field lists several
+		/// categories, such as "{3}{7}", joins each of them, and id 3 does not match "{13}".
 		/// </summary>
 		internal static StorageSourceContactCollectionReferenced GetContactsByCategoryID(IEnumerable<StorageSourceContact> contacts, string categoryId)
 		{
-			return new StorageSourceContactCollectionReferenced(contacts.Where(item => item.Fields[DataDictionaryContainer.eData.MCLIDColumnName].Value.Contains(categoryId)));
+			return new StorageSourceContactCollectionReferenced(contacts.Where(item => item.Fields[DataDictionaryContainer.eData.MCLIDColumnName].Value.Contains("{" + categoryId + "}")));
 		}
 
 		internal void SetParent(StorageReferenceXmlSourceMCLCollection parent)
