@@ -613,7 +613,7 @@ namespace welvitec.ECOPlatform.ExchangeProvider
                                              itemValueType.BaseType == typeof(Array))
                                     {
                                         Tracer.TraceMessage("Property has unknown Array type: " + itemType);
-                                        curValues.Add(new ExchangeFieldValue(propertiesCol[item], String.Join(@", ", itemValue as Array)));
+                                        curValues.Add(new ExchangeFieldValue(propertiesCol[item], String.Join(@", ", (itemValue as Array).Cast<Object>())));
                                     }
                                     else
                                     {
