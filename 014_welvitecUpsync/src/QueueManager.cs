@@ -116,8 +116,13 @@ namespace welvitec.Upsync
                     job = _jobQ.Dequeue();
                     if ((job == null) || _activeList.Contains(job))
                     {
+                        // A job that is still active is dropped and the worker goes on with the
+                        // next one; only a null job ends it.
                         if (_activeList.Contains(job))
+                        {
                           _logger.Debug("active list contained job {0}", job.Name);
+                          continue;
+                        }
                         return;
                     }
                     else

@@ -116,6 +116,28 @@ namespace Enterprise.Tests.Upsync
         }
 
         [Fact]
+        public void U9_AJobQueuedAgainWhileStillActiveLeavesTheWorkerRunning()
+        {
+            Queue().ClearQueue(true);
+            using (ManualResetEventSlim ran = new ManualResetEventSlim())
+            using (CountdownEvent done = new CountdownEvent(1))
+            {
+                CountingJob active = new CountingJob { Name = "still active" };
+                active.OnCompleted += (s, e) => ran.Set();
+                Queue().QueueItem(active);
+                Assert.True(ran.Wait(TimeSpan.FromSeconds(30)));
+
+                Queue().QueueItem(active);
+                CountingJob next = new CountingJob { Name = "next" };
+                next.OnCompleted += (s, e) => { Queue().RemoveActive(e.Job); done.Signal(); };
+                Queue().QueueItem(next);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the job queued after an active one did not run");
+                Assert.Equal(1, active.Runs);
+                Queue().RemoveActive(active);
+            }
+        }
+
+        [Fact]
         public void C11_AHandlerThatThrowsDoesNotStopTheWorker()
         {
             using (CountdownEvent done = new CountdownEvent(2))
