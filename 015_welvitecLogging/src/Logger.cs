@@ -434,16 +434,12 @@ namespace welvitec.Logging
         }
         private static void DoTryingToWriteText(Object Text)
         {
-            // This holds the type lock for the whole retry loop. Other writers in this process
-            // block until this entry is written.
-            lock (typeof(Logger))
+            // This cycle only stops once the entry was successfully written. Each try takes the
+            // type lock on its own, so other writers in this process go on while the file is held.
+            while (!TryToWriteToLog(Text as String))
             {
-                // This cycle only stops once the entry was successfully written:
-                while (!TryToWriteToLog(Text as String))
-                {
-                    // We sleep, waiting for the file to be released:
-                    Thread.Sleep(1000);
-                }
+                // We sleep, waiting for the file to be released:
+                Thread.Sleep(1000);
             }
         }
         /// <summary>
@@ -455,6 +451,7 @@ namespace welvitec.Logging
             try
             {
                 // try to create file and write entry in it:
+                lock (typeof(Logger))
 				using (StreamWriter sw = CurrentFile.AppendText())
 				{
 					sw.WriteLine(Text);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using welvitec.Logging;
 using Xunit;
 
@@ -30,6 +32,35 @@ namespace Enterprise.Tests.Alrorix
                 Assert.Contains("second line", second);
                 Assert.Contains("broken", second);
                 Assert.Equal(Path.Combine(folder, day, "second.log"), Logger.LogFilePath);
+            }
+            finally
+            {
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void C12_WhileTheFileIsHeldWritesReturnAndLandOnceItIsFree()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            try
+            {
+                Logger.SetLogParams(Path.Combine(folder, "held.log"));
+                Logger.WriteText("before", Logger.InfoImportance.Error);
+                using (File.Open(Logger.LogFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    Logger.WriteText("first while held", Logger.InfoImportance.Error);
+                    Thread.Sleep(1500);
+                    Task second = Task.Run(() => Logger.WriteText("second while held", Logger.InfoImportance.Error));
+                    Assert.True(second.Wait(TimeSpan.FromSeconds(5)), "a write waited for the held file");
+                }
+
+                // the retries come once a second
+                Thread.Sleep(3000);
+                string text = File.ReadAllText(Logger.LogFilePath);
+                Assert.Contains("first while held", text);
+                Assert.Contains("second while held", text);
             }
             finally
             {
