@@ -143,6 +143,26 @@ namespace Enterprise.Tests.Wizard
         }
 
         [Fact]
+        public void J2_ACreateWorkerThatThrowsIsReportedAsFailed()
+        {
+            Run(ACreateWorkerThatThrowsIsReportedAsFailed);
+        }
+
+        private static void ACreateWorkerThatThrowsIsReportedAsFailed()
+        {
+            using (var wizard = new Wizard())
+            {
+                wizard.ToStep2("radioB_Create");
+                typeof(WizardForm).GetMethod("step6BGW_RunWorkerCompleted", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(wizard.Form, new object[] { null, new RunWorkerCompletedEventArgs(null, new InvalidOperationException("server gone"), false) });
+
+                string result = wizard.Find<TextBox>("textBoxCreateUpdate").Text;
+                Assert.DoesNotContain("successful", result);
+                Assert.Contains("server gone", result);
+            }
+        }
+
+        [Fact]
         public void J3_UpdateWithoutAChosenDatabaseAsksForOne()
         {
             Run(UpdateWithoutAChosenDatabaseAsksForOne);

@@ -346,9 +346,13 @@ namespace welvitec.PublicFolderMigrationWizard
             string msg;
 
             // Error is tested first because RunWorkerCompletedEventArgs.Result throws when the
-            // worker failed. Step6Complete sets a result only on its error paths, so a null or
-            // empty result shows the success text.
-            if (e.Error == null && e.Result is string && (string)e.Result != String.Empty)
+            // worker failed; a worker that threw shows its exception. Step6Complete sets a result
+            // only on its error paths, so a null or empty result shows the success text.
+            if (e.Error != null)
+            {
+                msg = e.Error.ToFullString();
+            }
+            else if (e.Result is string && (string)e.Result != String.Empty)
             {
                 msg = e.Result.ToString();
             }
@@ -385,7 +389,7 @@ namespace welvitec.PublicFolderMigrationWizard
             string selectedDb = args.SelectedDb;
             bool skipStep = false;
 
-            if (radioNew.Checked && DbName != String.Empty)
+            if (radioNew.Checked && dbName != String.Empty)
             {
                 #region Create and fill database
 
@@ -398,7 +402,7 @@ namespace welvitec.PublicFolderMigrationWizard
                 catch (Exception ex)
                 {
                     string errorMessage = "Failed to create new database. Reason: " + Environment.NewLine + ex.ToFullString();
-                    ShowError(errorMessage);
+                    Invoke((Action)(() => ShowError(errorMessage)));
                     args.Result = errorMessage;
                     skipStep = true;
                 }
@@ -419,7 +423,7 @@ namespace welvitec.PublicFolderMigrationWizard
                     {
                         string errorMessage = "Failed to create db tables. Reason: " + Environment.NewLine + ex.ToFullString();
                         args.Result = errorMessage;
-                        ShowWarning(errorMessage);
+                        Invoke((Action)(() => ShowWarning(errorMessage)));
                         skipStep = true;
                     }
 
@@ -440,7 +444,7 @@ namespace welvitec.PublicFolderMigrationWizard
                     {
                         string message = "Please select database on specified server.";
                         args.Result = message;
-                        ShowWarning(message);
+                        Invoke((Action)(() => ShowWarning(message)));
                         return false;
                     }
 
@@ -450,7 +454,7 @@ namespace welvitec.PublicFolderMigrationWizard
                 {
                     string errorMessage = "Failed to get tables from existing database. Reason: " + Environment.NewLine + ex.ToFullString();
                     args.Result = errorMessage;
-                    ShowError(errorMessage);
+                    Invoke((Action)(() => ShowError(errorMessage)));
                     skipStep = true;
                 }
                 #endregion
